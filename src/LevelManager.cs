@@ -1,0 +1,47 @@
+using UnityEngine;
+using UnityEngine.UI;
+//管理本关开始时候初始化
+public class LevelManager : MonoBehaviour {
+	/// <summary>
+	/// Empty constructor; Unity builds MonoBehaviours itself.
+	/// </summary>
+	public LevelManager()
+	{
+	}
+	
+	void Start ()
+	{
+		// Rescans saveable objects first so the jit save and load cover this scene.
+		GameManager.Instance.UpdateArchiveObjects ();
+		Base[] bases = new Base[0];
+		
+		bool isLevelSaved = false; //存档
+		// Keyed by the object name, so two levels whose managers share a name share this flag.
+		GameManager.Instance.archive.Load (name, ref isLevelSaved);
+		
+		if (!isLevelSaved) {  //如果没有存储过 存储init
+			bases = FindObjectsOfType<Base> ();
+			for (int i = 0; i < bases.Length; i ++) {
+				if (bases [i] is IMementoAction) {
+					(bases [i] as IMementoAction).CreateMem (ConstValues.ArchiveName.INIT);
+				}
+			}
+		} else {
+			// The instance id changes between runs, so this key differs from run to run.
+			string timelineName = "timeline" + GetInstanceID ();
+			bool isSaveTimeline = false;
+			GameManager.Instance.archive.Load (timelineName, ref isSaveTimeline); 
+			if (isSaveTimeline) {
+				// Always true here, since bases is only filled in the other branch.
+				if (bases.Length == 0) {//避免重复搜索
+					bases = FindObjectsOfType<Base> ();
+				}
+				for (int i = 0; i < bases.Length; i ++) {
+					if (bases [i] is IMementoAction) {
+						(bases [i] as IMementoAction).RestoreMem (timelineName);
+					}
+				}
+			}
+		}
+	}
+}
