@@ -112,7 +112,7 @@ public class AnimationPlayControl : MonoBehaviour
         }
         // A player in a special state keeps whatever animation is playing. Non-player parents use
         // the same state-to-animation mapping as a normal player.
-        if (PlayerController != null && PlayerController.currentSpecialState == PlayerController.SpecialState.Normal)
+        if (PlayerController != null && PlayerController.currentSpecialState == PlayerController.SpecialState.SpecialIdle)
         {
             switch (activeObject.currentActiveState)
             {
@@ -131,7 +131,7 @@ public class AnimationPlayControl : MonoBehaviour
 
 
         }
-        else if (PlayerController != null && PlayerController.currentSpecialState != PlayerController.SpecialState.Normal)
+        else if (PlayerController != null && PlayerController.currentSpecialState != PlayerController.SpecialState.SpecialIdle)
         {
             if (PlayerController != null)
             {

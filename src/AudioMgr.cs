@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Immersion.Dialog;
 
 public class AudioMgr : MonoBehaviour
 {

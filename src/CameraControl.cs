@@ -5,7 +5,6 @@ using DG.Tweening;
 using System;
 using UnityEngine.Events;
 using Immersion;
-using Immersion.Dialog;
 
 /// <summary>
 /// 定义了多种相机模式

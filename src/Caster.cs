@@ -11,7 +11,7 @@ public class Caster : MonoBehaviour
     }
 
     /// <summary>
-    /// A left click calls Begin. A right click passes SkillD and 1 to the caster. SkillA to SkillE
+    /// A left click calls Begin. A right click casts SkillD at once with a 1 s window. SkillA to SkillE
     /// only log.
     /// </summary>
     void Update()
@@ -22,7 +22,7 @@ public class Caster : MonoBehaviour
         }
         if (Input.GetMouseButtonDown(1))
         {
-            skillCaster.Cast(SkillD, 1);
+            skillCaster.Cast(SkillD, 1, true);
         }
     }
     bool BFGf()

@@ -151,7 +151,7 @@ public class Field : Base, IMementoAction
     {
         // The instance ID is part of the key, so saved state only matches within the same session.
         id = name + "_" + GetInstanceID();
-        GameManager.Instance.archive.Save<int>(id + "_activeState", (int)currentActiveState);
+        GameManager.Instance.archive.Save(id + "_activeState", (int)currentActiveState);
         GameManager.Instance.archive.Save(id + "_position", transform.position);
     }
 
@@ -159,7 +159,7 @@ public class Field : Base, IMementoAction
     {
         id = name + "_" + GetInstanceID();
         int state = 0;
-        GameManager.Instance.archive.Load<int>(id + "_activeState", ref state);
+        GameManager.Instance.archive.Load(id + "_activeState", ref state);
         currentActiveState = (ActiveState)state;
         // Dead zones are hidden and their position is not restored.
         if (currentActiveState == ActiveState.Death)
@@ -170,7 +170,7 @@ public class Field : Base, IMementoAction
         }
         gameObject.SetActive(true);
         Vector2 position = Vector2.zero;
-        GameManager.Instance.archive.Load<Vector2>(id + "_position", ref position);
+        GameManager.Instance.archive.Load(id + "_position", ref position);
         transform.position = position;
     }
 }

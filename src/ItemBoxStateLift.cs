@@ -44,7 +44,7 @@ public class ItemBoxStateLift : FiniteState
     {
         // Releasing while moving throws the box; while stopping it is set down. In any other move
         // state the tether stays.
-        if (player.CurrentMoveState == PlayerController.MoveState.Move)
+        if (player.CurrentMoveState == PlayerController.MoveState.Moving)
         {
             self.ChangeState(ItemBox.State.Flying);
         }

@@ -85,8 +85,8 @@ public class Ladder : MonoBehaviour
     /// </summary>
     private void SetLadderVelocity()
     {
-        // Outside the Normal move state the ladder adds no push of its own.
-        if (player.CurrentMoveState == PlayerController.MoveState.Normal)
+        // While the player stands still (Movend) the ladder adds no push of its own.
+        if (player.CurrentMoveState == PlayerController.MoveState.Moving)
         {
             switch (player.m_Direction)
             {
@@ -140,7 +140,7 @@ public class Ladder : MonoBehaviour
     /// </summary>
     private void SetNegativeVelocity()
     {        
-        if (player.CurrentMoveState == PlayerController.MoveState.Normal)
+        if (player.CurrentMoveState == PlayerController.MoveState.Moving)
         {
             // This cancels the speed that the player's own input would give, so the sum in
             // SetPlayerVelocity leaves only the ladder's push.

@@ -153,11 +153,11 @@ public class MonsterBuildBodyContorller : Base {
             anim.Play(ConstValues.MechanismAnimationName.ITEMBOX_END_LINK);
         }
 
-        // A dash throws the body in the facing direction at strikeForce; a normal stop sets it
+        // Letting go while moving throws the body in the facing direction at strikeForce; a stop sets it
         // down with heavy mass so it hardly moves.
         switch (player.CurrentMoveState)
         {
-            case PlayerController.MoveState.Dash:
+            case PlayerController.MoveState.Moving:
                 
                 isThrown = true;
                 m_Rigidbody.drag = strikeDrag;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using static Immersion.Inputs;
-using static Immersion.Triggers;
 
 /// <summary>
 /// Sliding movement: velocity eases toward the input direction times max speed at the friction

@@ -17,6 +17,10 @@ namespace Immersion
         ReflectBar,
         Saw,
         SpecialActPerceive,
-        Transport
+        Transport,
+        // Other names for AreaDetect: the area checks of portals, spike traps (Scan) and grass
+        // (CheckArea) receive what AreaDetectUnit sends.
+        Scan = AreaDetect,
+        CheckArea = AreaDetect
     }
 }
