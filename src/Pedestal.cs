@@ -139,7 +139,7 @@ public class Pedestal : MoveUnit, IMementoAction, IRelive
     public void PauseMove()
     {
         isMoving = false;
-        // Throws if no tween has been created yet, since curMove is still null.
+        // Does nothing if no tween has been created yet (curMove is still null).
         curMove.Pause();
     }
 

@@ -1,4 +1,4 @@
-// Replacement for DOTween: the shortcut extension methods the game calls on Transform, Camera, SpriteRenderer and Image.
+// Replacement for DOTween: the shortcut extension methods the game calls on Transform, Rigidbody2D, Camera, SpriteRenderer and Image.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -18,6 +18,16 @@ namespace DG.Tweening
             {
                 Vector3 a = target.position;
                 return e => target.position = L(a, endValue, e);
+            });
+        }
+
+        // Moves the body through MovePosition, so each step lands in the next physics step.
+        public static Tweener DOMove(this Rigidbody2D target, Vector2 endValue, float duration)
+        {
+            return Tweener.Create(target, duration, () =>
+            {
+                Vector2 a = target.position;
+                return e => target.MovePosition(new Vector2(L(a.x, endValue.x, e), L(a.y, endValue.y, e)));
             });
         }
 

@@ -81,17 +81,12 @@ namespace DG.Tweening
             }
         }
 
-        public void Play()
+        internal void SetPaused(bool value)
         {
-            paused = false;
+            paused = value;
         }
 
-        public void Pause()
-        {
-            paused = true;
-        }
-
-        public void Kill(bool complete = false)
+        internal void KillTween(bool complete)
         {
             if (!active)
                 return;
@@ -107,10 +102,16 @@ namespace DG.Tweening
             }
         }
 
-        public bool IsActive()
-        {
-            return active;
-        }
+        internal bool Active { get { return active; } }
+    }
+
+    /// <summary>Control of a tween; on a null tween each does nothing (IsActive is false), as DOTween's do.</summary>
+    public static class TweenExtensions
+    {
+        public static void Play(this Tween t) { if (t != null) t.SetPaused(false); }
+        public static void Pause(this Tween t) { if (t != null) t.SetPaused(true); }
+        public static void Kill(this Tween t, bool complete = false) { if (t != null) t.KillTween(complete); }
+        public static bool IsActive(this Tween t) { return t != null && t.Active; }
     }
 
     public sealed class Tweener : Tween

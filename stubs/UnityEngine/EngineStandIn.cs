@@ -32,11 +32,16 @@ namespace UnityEngine
 			return condition();
 		}
 
-		/// <summary>Destroys every object and resets time, input, physics, animators and scenes.</summary>
+		/// <summary>Destroys every object and resets time, input, physics, animators, scenes and what the stand-ins recorded.</summary>
 		public static void Reset()
 		{
 			EngineCore.Reset();
 			Debug.lines.Clear();
+			Application.openedUrls.Clear();
+			AndroidJavaObject.calls.Clear();
+			UnityEngine.Analytics.Analytics.events.Clear();
+			FoxCalls.Clear();
+			EasyTouch.enabled = true;
 		}
 
 		/// <summary>A new prefab root: an asset, outside the scene, that gets no messages until instantiated.
