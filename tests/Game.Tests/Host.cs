@@ -21,6 +21,10 @@ public static class Host
 		SetStatic(typeof(Immersion.Inputs), "dirMode", null);
 		SetStatic(typeof(Immersion.Inputs), "dirType", Immersion.Inputs.DirectionType.None);
 		SetStatic(typeof(Immersion.Inputs), "isInputEnable", true);
+		foreach (var pool in new[] { "pool", "prefabs" })
+		{
+			((System.Collections.IDictionary)Field(typeof(PrefabPool), pool).GetValue(null)).Clear();
+		}
 		EngineStandIn.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 	}
 
