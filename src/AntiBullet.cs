@@ -17,4 +17,9 @@ public class AntiBullet : MonoBehaviour
         GetComponent<Collider2D>().isTrigger = true;
     }
 
+    void OnTriggerEnter2D(Collider2D other)
+    {
+        if (other.CompareTag("Bullet") && hitEvt != null) hitEvt();
+    }
+
 }

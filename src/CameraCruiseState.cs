@@ -59,6 +59,7 @@ public class CameraCruiseState : CameraState
         // Each point starts after the earlier points' moveDuration plus stayTime. For (1,2) then
         // (2,0), the moves start at 0 and 3 and the final tween starts at 5.
         Vector3 StartPos = camera.transform.position;
+        Vector3 EndPos = StartPos;
         float totalTime = 0;
         // 执行相机循环漫游动画
         for (int i = 0; i < points.Length; i++)
@@ -66,6 +67,7 @@ public class CameraCruiseState : CameraState
             // A per-iteration copy so each callback invokes the event for its own point.
             int index = i;
             Vector3 pos = new Vector3(points[i].targetPos.position.x, points[i].targetPos.position.y, camera.transform.position.z);
+            EndPos = pos;
             cameraTween = camera.transform.DOMove(pos, points[i].moveDuration).SetDelay(totalTime).OnComplete(() =>
             {
                 points[index].evt.Invoke();
@@ -83,8 +85,8 @@ public class CameraCruiseState : CameraState
         else
         {
             // A zero-length tween that only calls Complete at the end time, leaving the camera
-            // where it is now.
-            cameraTween = camera.transform.DOMove(camera.transform.position, 0).SetDelay(totalTime).OnComplete(Complete);
+            // at the last point.
+            cameraTween = camera.transform.DOMove(EndPos, 0).SetDelay(totalTime).OnComplete(Complete);
         }
         cameraTween.Play();
     }

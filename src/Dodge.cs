@@ -24,12 +24,10 @@ public class Dodge : Skill
         effect.transform.FindChild("anim").gameObject.SetActive(false);
     }
 
-    /// <summary>
-    /// Base BeforeCast is skipped, so Casting is not scheduled here with preTime.
-    /// </summary>
     protected override void BeforeCast()
     {
         GameManager.Instance.Player.ChangeState(PlayerController.State.Dodge);
+        base.BeforeCast();
     }
 
     /// <summary>

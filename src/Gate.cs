@@ -2,8 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// 门：TriggerToggle 的目标（StartUp 开门，Retrieve 关门），也可由 UnityEvent 以指定方式打开。
-/// Logic half only: it holds isOpen and the blocking collider, and raises the events the view
-/// animates.
+/// Logic half only: it holds isOpen and raises the events the view animates.
 /// <see cref="GateView"/>
 /// <see cref="GateAudioUnit"/>
 /// </summary>
@@ -52,11 +51,6 @@ public class Gate : Mechanism, IRelive
 
     protected void Start()
     {
-        // An open door does not block.
-        if (m_Collider)
-        {
-            m_Collider.enabled = !isOpen;
-        }
         CreateMem("init");
     }
 
@@ -67,10 +61,6 @@ public class Gate : Mechanism, IRelive
     public void Open(string way)
     {
         isOpen = true;
-        if (m_Collider)
-        {
-            m_Collider.enabled = false;
-        }
         if (openEvt != null)
         {
             openEvt(way);
@@ -83,10 +73,6 @@ public class Gate : Mechanism, IRelive
     public void Close()
     {
         isOpen = false;
-        if (m_Collider)
-        {
-            m_Collider.enabled = true;
-        }
         if (closeEvt != null)
         {
             closeEvt();

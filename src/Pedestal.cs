@@ -170,8 +170,8 @@ public class Pedestal : MoveUnit, IMementoAction, IRelive
     {
         // Duration is distance over speed, e.g. 6 units at speed 3 gives 2 seconds; a zero
         // MoveSpeed divides by zero.
-        float time = Vector2.Distance(path.GetChild(curIndex).position, transform.position) / MoveSpeed;//重新定义时间(距离/速度)
-        curMove = transform.DOMove(path.GetChild(changePathIndexes[curIndex]).position, time).OnComplete(() =>
+        float time = Vector2.Distance(path.GetChild(changePathIndexes[curIndex]).position, mainTransform.position) / MoveSpeed;//重新定义时间(距离/速度)
+        curMove = mainTransform.DOMove(path.GetChild(changePathIndexes[curIndex]).position, time).OnComplete(() =>
         {
             curIndex++;
             // After the last planned waypoint the new path takes over and forward travel resumes

@@ -275,7 +275,7 @@ public class PlayerController : Base, IEffect
             {
                 // Applied only on the first overlapping ice area; nested areas just count, so
                 // leaving one of two keeps the ice.
-                externFriction = externFriction + friction >= 0 ? data.friction : -friction;
+                externFriction = data.friction + friction >= 0 ? data.friction : -friction;
             }
         }
         else

@@ -210,6 +210,7 @@ public class Redirector : Mechanism, IRelive
     }
     public override void RestoreMem(string name)
     {
+        base.RestoreMem(name);
         bulletContainer.Clear();
         int count = 0;
         GameManager.Instance.archive.Load(id + "_bulletCount", ref count);

@@ -41,13 +41,13 @@ public class Reflect : Skill
 
         shieldUp.gameObject.SetActive(false);
 
+        AnimBanding(shieldRight, shieldRight.GetComponentsInChildren<AntiBullet>());
         AnimBanding(shieldDown, shieldDown.GetComponentsInChildren<AntiBullet>());
         shieldRight.gameObject.SetActive(false);
 
         AnimBanding(shieldLeft, shieldLeft.GetComponentsInChildren<AntiBullet>());
         shieldDown.gameObject.SetActive(false);
 
-        AnimBanding(shieldRight, shieldRight.GetComponentsInChildren<AntiBullet>());
         shieldLeft.gameObject.SetActive(false);
 
         //获取或添加音效组件

@@ -61,6 +61,7 @@ public class SkillCaster
             if (!skillConditionDict.ContainsKey(skill))
             {
                 skillConditionDict.Add(skill, new List<Condition>() { conditions[i].condition });
+                skillList.Add(skill);
             }
             else
             {
@@ -160,8 +161,6 @@ public class SkillCaster
     /// </summary>
     private void SkillUpdate()
     {
-        // Only skillList is scanned, and AddSkill never fills it, so nothing here reaches
-        // skillCastList through AddSkill alone.
         for (int i = 0; i < skillList.Count; i++)
         {
             int countByOne = skillConditionDict[skillList[i]].Count;

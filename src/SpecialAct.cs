@@ -34,6 +34,7 @@ public class SpecialAct : MonoBehaviour
     void Start()
     {
         role = GetComponentInParent<PlayerController>();
+        role.reliveEvt += Relive;
     }
     /// <summary>
     /// The first call tries a grab and a second call while active releases. A failed grab leaves

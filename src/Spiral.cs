@@ -63,6 +63,7 @@ public class Spiral : MoveUnit, IRelive
 
     protected override void Start()
     {
+        base.Start();
         // The moved object is the nearest parent Base, so this component must sit on or under one;
         // the snapshot below needs mainTransform set first.
         mainTransform = GetComponentInParent<Base>().transform;

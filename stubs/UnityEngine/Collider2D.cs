@@ -33,8 +33,10 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>False for a collider that takes no part in the physics (disabled or inactive).</summary>
 		public bool OverlapPoint(Vector2 point)
 		{
+			if (!Live) return false;
 			var b = bounds;
 			return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y;
 		}

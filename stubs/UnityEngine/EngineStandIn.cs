@@ -38,6 +38,7 @@ namespace UnityEngine
 			EngineCore.Reset();
 			Debug.lines.Clear();
 			Application.openedUrls.Clear();
+			Application.systemLanguage = SystemLanguage.English;
 			AndroidJavaObject.calls.Clear();
 			UnityEngine.Analytics.Analytics.events.Clear();
 			FoxCalls.Clear();

@@ -28,6 +28,9 @@ namespace UnityEngine
         public WrapMode preWrapMode = WrapMode.ClampForever;
         public WrapMode postWrapMode = WrapMode.ClampForever;
 
+        // Instantiate makes a field's copy through this one.
+        public AnimationCurve() : this(new Keyframe[0]) { }
+
         public AnimationCurve(params Keyframe[] keys)
         {
             this.keys = (Keyframe[])(keys ?? new Keyframe[0]).Clone();
