@@ -55,12 +55,13 @@ public class BrokenGround : Field, IRelive
     {
         isBreaking = true;
         m_Collider.enabled = false;
-        // Land is taken off for everyone inside now; when they then leave, InitOut takes it off
-        // again.
+        // Land is taken off for everyone inside now, and they are no longer inside, so leaving
+        // the disabled trigger does not take it off again.
         for (int i = 0; i < insideList.Count; i++)
         {
             insideList[i].m_StateEffect.Land--;
         }
+        insideList.Clear();
     }
 
     private void LoadThing()
@@ -71,9 +72,9 @@ public class BrokenGround : Field, IRelive
 
     public void Relive()
     {
-        // Cancels a pending drop or reload, so the ground is reset before its timers run.
+        // Cancels a pending drop or reload, and the ground is whole (solid) again at once.
         StopAllCoroutines();
         anim.Play("recover", 1);
-        isBreaking = false;
+        LoadThing();
     }
 }

@@ -250,17 +250,18 @@ public class ItemBox : Mechanism, Immersion.IEffect, IRelive
         }
         else
         {
-            // The land count drops a frame later, so a box crossing from one platform piece
-            // straight onto the next is not judged as falling in the gap.
+            // The land count drops, and the fall is judged, at the end of the frame, so a box
+            // crossing from one platform piece straight onto the next is not judged as falling in
+            // the gap.
             Immersion.Components.WaitEndOfFrame(this, () =>
             {
                 mainBase.m_StateEffect.land--;
+                // A thrown box is spared here; Flying makes its own fall check once it slows down.
+                if (mainBase.m_StateEffect.land <= 0 && mainBase.m_StateEffect.fall > 0 && !isThrown)
+                {
+                    ChangeState(State.Death);
+                }
             });
-            // A thrown box is spared here; Flying makes its own fall check once it slows down.
-            if (mainBase.m_StateEffect.land <= 0 && mainBase.m_StateEffect.fall > 0 && !isThrown)
-            {
-                ChangeState(State.Death);
-            }
         }
     }
 
@@ -276,11 +277,11 @@ public class ItemBox : Mechanism, Immersion.IEffect, IRelive
             Immersion.Components.WaitEndOfFrame(this, () =>
             {
                 mainBase.m_StateEffect.land--;
+                if (mainBase.m_StateEffect.land <= 0 && mainBase.m_StateEffect.fall > 0 && !isThrown)
+                {
+                    ChangeState(State.Death);
+                }
             });
-            if (mainBase.m_StateEffect.land <= 0 && mainBase.m_StateEffect.fall > 0 && !isThrown)
-            {
-                ChangeState(State.Death);
-            }
         }
     }
 
@@ -288,16 +289,16 @@ public class ItemBox : Mechanism, Immersion.IEffect, IRelive
     {
         if (data.isEnter)
         {
-            // Fall is raised a frame late, so the check just below still reads the old count and a
-            // box only dies here if it was already over a chasm.
+            // Fall is raised, and the fall judged, at the end of the frame, so ground entered in
+            // the same frame still holds the box.
             Immersion.Components.WaitEndOfFrame(this, () =>
             {
                 mainBase.m_StateEffect.Fall++;
+                if (mainBase.m_StateEffect.Fall > 0 && mainBase.m_StateEffect.Land == 0 && !isThrown)
+                {
+                    ChangeState(State.Death);
+                }
             });
-            if (mainBase.m_StateEffect.Fall > 0 && mainBase.m_StateEffect.Land == 0 && !isThrown)
-            {
-                ChangeState(State.Death);
-            }
         }
         else
         {

@@ -98,7 +98,8 @@ public class MonsterSkillLaserAttackState : MonsterState
 				this.laserTimeDelta = 0f;
 				// Re-entering the same state runs Exit and Enter again, which restarts the laser
 				// animation.
-				this.m_Target.m_FightState.m_MonsterFightStateMachine.ChangeState(this.m_Target.m_FightState.m_MonsterSkillLaserAttackState);
+				if (!this.laserLT.isTouchedWall)
+					this.m_Target.m_FightState.m_MonsterFightStateMachine.ChangeState(this.m_Target.m_FightState.m_MonsterSkillLaserAttackState);
 			}
 		}
 		else if (this.laserTimeDelta > this.m_Target.currentLaserAttackSkillSetting.cooldown)

@@ -75,8 +75,9 @@ public class MonsterSmalCrab : MonsterFlower
     public override void TakeDamage(Base origin, float injureValue)
     {
         currentActiveState = ActiveState.BeAttack;
-        // Only hits from the Player count, and only after the root bone is shown.
-        if (origin.tag == "Player" && RootBone.activeSelf)
+        // Only hits from the Player count (a bomb blast, sent through Affect, has no origin), and
+        // only after the root bone is shown.
+        if (origin != null && origin.tag == "Player" && RootBone.activeSelf)
         {
             // At 2 HP a hit stuns instead of hurting, costing one HP; a crab mid-attack or already
             // stunned takes nothing then.

@@ -307,9 +307,10 @@ public class NeedleLurkerController : MonoBehaviour, IMementoAction
 
     public void Relive()
     {
-        // StopAllCoroutines also ends autoCor, but the field is not cleared here. The null check
-        // in Auto then sees a non-null handle, so the automatic loop is not restarted.
+        // StopAllCoroutines also ends autoCor, so the handle is cleared for Auto to start the loop
+        // again.
         StopAllCoroutines();
+        autoCor = null;
         orderCorList.Clear();
         if (isOpen)
         {
@@ -339,8 +340,9 @@ public class NeedleLurkerController : MonoBehaviour, IMementoAction
         GameManager.Instance.archive.Load(key + "_innerInterval", ref innerInterval);
         GameManager.Instance.archive.Load(key + "_outerCloseDuration", ref outerCloseDuration);
         GameManager.Instance.archive.Load(key + "_outerOpenDuration", ref outerOpenDuration);
-        // As in Relive, autoCor keeps its stale value after this stop.
+        // As in Relive, the stopped autoCor is cleared.
         StopAllCoroutines();
+        autoCor = null;
         orderCorList.Clear();
         if (isOpen)
         {

@@ -6,6 +6,11 @@ public class PlayerDeathState : FiniteState
     private PlayerController self;
 
     private bool isFallDeath;
+    /// <summary>
+    /// Where the body was when it died, taken before the collider goes off (a disabled collider has
+    /// no bounds).
+    /// </summary>
+    private Vector2 deathCenter;
 
     public override void Init()
     {
@@ -15,6 +20,7 @@ public class PlayerDeathState : FiniteState
         self.StopAllCoroutines();
         self.CurrentMoveState = PlayerController.MoveState.Movend;
         self.currentActiveState = Base.ActiveState.Death;
+        deathCenter = self.m_Collider.bounds.center;
         self.m_Collider.enabled = false;
         self.inputUnit.InputEnable(false);
         self.anim.SetBool("isDeath", true);
@@ -55,7 +61,7 @@ public class PlayerDeathState : FiniteState
         yield return new WaitForSeconds(2f);
         if (!isFallDeath)
         {
-            self.GenerateDeathMarks(self.m_Collider.bounds.center);
+            self.GenerateDeathMarks(deathCenter);
 
         }
         self.Restart();

@@ -18,11 +18,13 @@ namespace UnityEngine
 		/// <summary>Enabled, on an active scene object: only these take part in the physics.</summary>
 		internal bool Live { get { return !destroyed && enabled && gameObject.activeInHierarchy; } }
 
-		/// <summary>The world box: the local box scaled, its centre placed by the transform, widened to cover a turn.</summary>
+		/// <summary>The world box: the local box scaled, its centre placed by the transform, widened to cover a turn. Empty
+		/// (zero size at the origin) for a collider that takes no part in the physics, as the engine's.</summary>
 		public Bounds bounds
 		{
 			get
 			{
+				if (!Live) return new Bounds();
 				var t = transform;
 				var s = t.lossyScale;
 				float ex = Mathf.Abs(LocalSize.x * s.x) * 0.5f, ey = Mathf.Abs(LocalSize.y * s.y) * 0.5f;
@@ -45,6 +47,7 @@ namespace UnityEngine
 		/// left out, triggers included, those it starts in at distance 0) and returns how many it filled.</summary>
 		public int Cast(Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity)
 		{
+			if (!Live) return 0;
 			var b = bounds;
 			var body = attachedRigidbody;
 			var hits = Physics2D.Sweep(b.center, b.extents, direction, distance, -1,

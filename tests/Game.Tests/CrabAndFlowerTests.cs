@@ -232,7 +232,7 @@ public class CrabAndFlowerTests
 		Assert.True(EngineStandIn.RunUntil(() => egg.GetComponent<Animator>().GetBool("HasFinishFly"), 30));
 		Assert.True(egg.GetComponent<MonsterFlowerBulletModel_01>().hasFinishMove);
 		Assert.True(EngineStandIn.RunUntil(() => egg.GetComponent<Animator>().GetBool("Birth"), 30));
-		Assert.Equal(machine.m_CurrentState.GetType(), typeof(MonsterStaticState));
+		Assert.IsType<MonsterStaticState>(machine.m_CurrentState);
 		Vector2 landed = egg.transform.position;
 		egg.AnimationBindEvent_ShowRoot();
 		egg.AnimationBindEvent_BeginMove();
@@ -267,6 +267,15 @@ public class CrabAndFlowerTests
 		Assert.False(egg.GetComponent<SpecialAction>().enabled);
 		skin.AnimationBind_SmallCrabAfterTumble2Move();
 		Assert.Same(egg.m_MonsterFlowerMoveState, machine.m_CurrentState);
+
+		// Once the spent bomb is back in the pool (a relive site hides Bullet-tagged objects), the next attack reuses it,
+		// armed again.
+		PrefabPool.Remove(bomb.gameObject);
+		Assert.True(EngineStandIn.RunUntil(() => machine.m_CurrentState == egg.m_MonsterFlowerFightState, 100));
+		skin.AnimationBind_UseAttackSmallCrab();
+		Assert.Same(bomb, Object.FindObjectsOfType<Bomb>().Single());
+		Assert.True(bomb.gameObject.activeSelf);
+		Assert.True(EngineStandIn.RunUntil(() => EngineStandIn.AnimatorState(bomb.anim) == "death", 40));
 		Host.NoExceptions();
 	}
 

@@ -113,8 +113,8 @@ static class Mech
 	/// <summary>A switch of the given kind that the tagged objects press.</summary>
 	public static Trigger Switch(Vector2 at, Trigger.TriggerType type, float duration = 0f, params string[] tags)
 	{
-		return Area<Trigger>("Trigger", at, Vector2.one, "type", type, "duration", duration, "targetTag", tags.Length > 0 ? tags : new[] { "Player", "Item" },
-			"anim", null);
+		return Build.Area<Trigger>("Trigger", at, Vector2.one, t => SetAll(t, "type", type, "duration", duration, "targetTag",
+			tags.Length > 0 ? tags : new[] { "Player", "Item" }, "anim", t.gameObject.AddComponent<Animator>()), "Trigger");
 	}
 
 	/// <summary>An hp event of an InjureModule as the inspector sets it: percent range [min, max) calls target.method.</summary>
@@ -349,8 +349,8 @@ public class ItemBoxTests
 	{
 		var player = Mech.Level(Vector2.zero);
 		var bomb = Mech.ItemBomb(new Vector2(1.5f, 0f));
-		var near = Mech.Switch(new Vector2(3f, 0f), Trigger.TriggerType.Sustained);
-		var far = Mech.Switch(new Vector2(8f, 0f), Trigger.TriggerType.Sustained);
+		var near = Mech.Switch(new Vector2(3f, 0f), Trigger.TriggerType.Instant);
+		var far = Mech.Switch(new Vector2(8f, 0f), Trigger.TriggerType.Instant);
 		var wall = Mech.Wall(new Vector2(1.5f, 1.8f), 1f);
 		EngineStandIn.RunFrames(2);
 		bomb.Boom();
