@@ -112,7 +112,7 @@ static class Program
 		prefab.AddComponent<InputUnit>();
 		Child(prefab, "Audio").AddComponent<PlayerAudioUnit>();
 		Child(prefab, "Injure").AddComponent<InjureModule>();
-		Set(Child(prefab, "AreaDetect").AddComponent<AreaDetectUnit>(), "borderTags", new[] { "Player" });
+		Child(prefab, "AreaDetect").AddComponent<AreaDetectUnit>();
 		return prefab;
 	}
 

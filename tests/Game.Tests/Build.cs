@@ -60,7 +60,7 @@ public static class Build
 		go.AddComponent<InputUnit>();
 		Child(go, "Audio").AddComponent<PlayerAudioUnit>();
 		Child(go, "Injure").AddComponent<InjureModule>();
-		Child(go, "AreaDetect").AddComponent<AreaDetectUnit>().Set("borderTags", new[] { "Player" });
+		Child(go, "AreaDetect").AddComponent<AreaDetectUnit>();
 		go.SetActive(true);
 		return player;
 	}

@@ -9,12 +9,6 @@ public class GroundTests
 		Host.Reset();
 	}
 
-	static void Put(Component thing, Vector2 at)
-	{
-		thing.transform.position = at;
-		EngineStandIn.RunFrames(2);
-	}
-
 	static BridgeBrick Brick(Vector2 at, bool up)
 	{
 		var go = Host.Inactive("BridgeBrick");
@@ -42,17 +36,17 @@ public class GroundTests
 		byCentre.tag = "Centre";
 		byBorder.tag = "Border";
 		EngineStandIn.RunFrames(2);
-		Put(box, new Vector2(2.2f, 0f));                      // edge on the centre area, centre not
+		Mech.Put(box, new Vector2(2.2f, 0f));                 // edge on the centre area, centre not
 		Assert.Equal(0, byCentre.InsideCount);
-		Put(box, new Vector2(2.6f, 0f));
+		Mech.Put(box, new Vector2(2.6f, 0f));
 		Assert.Equal(1, byCentre.InsideCount);
 		Assert.True(byCentre.IsTriggerOn);
-		Put(box, Vector2.zero);
+		Mech.Put(box, Vector2.zero);
 		Assert.Equal(0, byCentre.InsideCount);
 
-		Put(box, new Vector2(-2.2f, 0f));                     // edge on the border area: that is enough
+		Mech.Put(box, new Vector2(-2.2f, 0f));                // edge on the border area: that is enough
 		Assert.Equal(1, byBorder.InsideCount);
-		Put(box, Vector2.zero);
+		Mech.Put(box, Vector2.zero);
 		Assert.Equal(0, byBorder.InsideCount);
 		Assert.False(byBorder.IsTriggerOn);
 		Host.NoExceptions();
@@ -71,7 +65,7 @@ public class GroundTests
 		Assert.False(under.GetComponent<Collider2D>().enabled);
 		EngineStandIn.RunFrames(10);
 		Assert.True(under.GetComponent<Collider2D>().enabled);
-		Put(player, new Vector2(3f, 0f));
+		Mech.Put(player, new Vector2(3f, 0f));
 		EngineStandIn.RunFrames(5);
 		Assert.Equal(1, player.m_StateEffect.land);
 		Assert.Equal(1, box.m_StateEffect.Land);
@@ -105,11 +99,11 @@ public class GroundTests
 		EngineStandIn.RunFrames(15);
 		Assert.True(player.velocity.magnitude > 1f);          // on plain ground it would have stopped by now
 		Assert.True(EngineStandIn.RunUntil(() => player.velocity == Vector2.zero, 100));
-		Put(player, new Vector2(0f, 3f));
+		Mech.Put(player, new Vector2(0f, 3f));
 		Assert.Equal(0f, player.externFriction);
 		Assert.Equal(4.5f, mirror.m_ClipPlaneOffset, 3);
 
-		Put(player, new Vector2(4f, -1f));
+		Mech.Put(player, new Vector2(4f, -1f));
 		Assert.Equal(-45f, player.externFriction);
 		ice.Vanish();
 		EngineStandIn.RunFrames(25);
@@ -159,7 +153,7 @@ public class GroundTests
 		Assert.False(box.anim.GetBool("isDeath"));
 		Assert.Equal(Base.ActiveState.Idle, player.currentActiveState);
 
-		Put(box, new Vector2(6f, 3f));                         // pushed off the isle, over the chasm
+		Mech.Put(box, new Vector2(6f, 3f));                    // pushed off the isle, over the chasm
 		Assert.True(box.anim.GetBool("isDeath"));
 		Assert.True(box.anim.GetBool("toFall"));
 		Host.NoExceptions();
@@ -176,7 +170,7 @@ public class GroundTests
 		ground.anim = ground.gameObject.AddComponent<Animator>();
 		GameObject.Find("ReliveSite").GetComponent<ReliveSite>().Set("resetLevels", new[] { ground.transform });
 		EngineStandIn.RunFrames(2);
-		Put(box, new Vector2(3f, 0f));
+		Mech.Put(box, new Vector2(3f, 0f));
 		Assert.Equal(1, box.m_StateEffect.Land);
 		Assert.Equal("break", EngineStandIn.AnimatorState(ground.anim));
 		Assert.True(ground.GetComponent<Collider2D>().enabled);

@@ -170,6 +170,13 @@ static class Mech
 		EngineStandIn.ReleaseKey(key);
 	}
 
+	/// <summary>Moves the thing there (as a push or a carry would) and lets the detectors see it.</summary>
+	public static void Put(Component thing, Vector2 at)
+	{
+		thing.transform.position = at;
+		EngineStandIn.RunFrames(2);
+	}
+
 	/// <summary>One press of the grab key (Q) as the player's SpecialAct reads it.</summary>
 	public static void Grab()
 	{
@@ -262,7 +269,7 @@ public class ItemBoxTests
 		Assert.False(box.m_Collider.enabled);
 
 		player.MeetEnemyDeath();
-		Assert.True(EngineStandIn.RunUntil(() => box.state == ItemBox.State.Idle, 200), string.Join("\n", EngineStandIn.Log) + player.reliveSite);
+		Assert.True(EngineStandIn.RunUntil(() => box.state == ItemBox.State.Idle, 200));
 		Assert.Equal(new Vector2(1.2f, 0f), (Vector2)box.transform.position);
 		Assert.True(box.m_Collider.enabled);
 		Assert.False(box.anim.GetBool("isDeath"));

@@ -49,31 +49,19 @@ public class SwitchTests
 		return array;
 	}
 
-	static Trigger Switch(Vector2 at, Trigger.TriggerType type, float duration = 0f, params string[] tags)
-	{
-		var trigger = Mech.Switch(at, type, duration, tags);
-		return trigger;
-	}
-
-	static void Put(Component thing, Vector2 at)
-	{
-		thing.transform.position = at;
-		EngineStandIn.RunFrames(2);
-	}
-
 	[Fact]
 	public void SustainedSwitchHoldsItsTogglesTargetsUpOnlyWhileATaggedObjectStandsOnIt()
 	{
 		var player = Mech.Level(new Vector2(1f, 0f));
 		var box = Mech.Box(new Vector2(3f, 3f));
-		var plate = Switch(new Vector2(3f, 0f), Trigger.TriggerType.Sustained, 0f, "Player");
+		var plate = Mech.Switch(new Vector2(3f, 0f), Trigger.TriggerType.Sustained, 0f, "Player");
 		BridgeBrick a = Brick(new Vector2(0f, 5f)), b = Brick(new Vector2(1f, 5f));
 		Toggle(ToggleType.Sustained, new[] { plate }, a, b);
 		EngineStandIn.RunFrames(2);
-		Put(box, new Vector2(3f, 0f));                        // not a tag the switch answers to
+		Mech.Put(box, new Vector2(3f, 0f));                   // not a tag the switch answers to
 		Assert.False(plate.IsTriggerOn);
 		Assert.Equal(0, plate.InsideCount);
-		Put(box, new Vector2(3f, 3f));
+		Mech.Put(box, new Vector2(3f, 3f));
 
 		Mech.Hold(KeyCode.RightArrow, 25);                    // the player walks onto the plate
 		EngineStandIn.RunFrames(20);
@@ -97,19 +85,19 @@ public class SwitchTests
 	public void TimedSwitchTurnsOffWhenItsTimeIsUpAndPopsBackUpOnceLeft()
 	{
 		var player = Mech.Level(new Vector2(0f, 3f));
-		var plate = Switch(new Vector2(3f, 0f), Trigger.TriggerType.Duration, 1f, "Player");
+		var plate = Mech.Switch(new Vector2(3f, 0f), Trigger.TriggerType.Duration, 1f, "Player");
 		EngineStandIn.RunFrames(2);
-		Put(player, new Vector2(3f, 0f));
+		Mech.Put(player, new Vector2(3f, 0f));
 		Assert.True(plate.IsTriggerOn);
 		EngineStandIn.RunFrames(50);                          // still pressed when the time is up: only the logic goes off
 		Assert.False(plate.IsTriggerOn);
 		Assert.False(plate.anim.GetBool("toOff"));
-		Put(player, new Vector2(0f, 3f));
+		Mech.Put(player, new Vector2(0f, 3f));
 		Assert.True(plate.anim.GetBool("toOff"));
 
 		plate.anim.ResetTrigger("toOff");
-		Put(player, new Vector2(3f, 0f));                     // stepped on and off: stays on for its time
-		Put(player, new Vector2(0f, 3f));
+		Mech.Put(player, new Vector2(3f, 0f));                // stepped on and off: stays on for its time
+		Mech.Put(player, new Vector2(0f, 3f));
 		Assert.True(plate.IsTriggerOn);
 		Assert.True(EngineStandIn.RunUntil(() => !plate.IsTriggerOn, 60));
 		Assert.True(plate.anim.GetBool("toOff"));
@@ -120,20 +108,20 @@ public class SwitchTests
 	public void SequenceToggleStartsItsTargetsOnlyForSwitchesPressedInOrderAndResetsAWrongOrder()
 	{
 		var player = Mech.Level(new Vector2(0f, 3f));
-		Trigger first = Switch(new Vector2(3f, 0f), Trigger.TriggerType.Instant, 0f, "Player");
-		Trigger second = Switch(new Vector2(-3f, 0f), Trigger.TriggerType.Instant, 0f, "Player");
+		Trigger first = Mech.Switch(new Vector2(3f, 0f), Trigger.TriggerType.Instant, 0f, "Player");
+		Trigger second = Mech.Switch(new Vector2(-3f, 0f), Trigger.TriggerType.Instant, 0f, "Player");
 		BridgeBrick a = Brick(new Vector2(0f, 5f)), b = Brick(new Vector2(1f, 5f));
 		Toggle(ToggleType.Sequence, new[] { first, second }, a, b);
 		EngineStandIn.RunFrames(2);
-		Put(player, new Vector2(-3f, 0f));
-		Put(player, new Vector2(3f, 0f));
+		Mech.Put(player, new Vector2(-3f, 0f));
+		Mech.Put(player, new Vector2(3f, 0f));
 		Assert.True(first.IsTriggerOn && second.IsTriggerOn);
 		Assert.False(a.anim.GetBool("toEmerge"));
-		Put(player, new Vector2(0f, 3f));                     // wrong order: both pop up once left
+		Mech.Put(player, new Vector2(0f, 3f));                // wrong order: both pop up once left
 		Assert.False(first.IsTriggerOn || second.IsTriggerOn);
 
-		Put(player, new Vector2(3f, 0f));
-		Put(player, new Vector2(-3f, 0f));
+		Mech.Put(player, new Vector2(3f, 0f));
+		Mech.Put(player, new Vector2(-3f, 0f));
 		Assert.True(a.anim.GetBool("toEmerge"));
 		Assert.True(b.anim.GetBool("toEmerge"));
 		Host.NoExceptions();
@@ -143,13 +131,13 @@ public class SwitchTests
 	public void BulletHitsAnInstantSwitchAndItsToggleStartsTheTargetsForGood()
 	{
 		var player = Mech.Level(new Vector2(0f, 3f));
-		var target = Switch(new Vector2(3f, 0f), Trigger.TriggerType.Instant, 0f, "Bullet");
+		var target = Mech.Switch(new Vector2(3f, 0f), Trigger.TriggerType.Instant, 0f, "Bullet");
 		BridgeBrick a = Brick(new Vector2(0f, 5f)), b = Brick(new Vector2(1f, 5f));
 		Toggle(ToggleType.Instant, new[] { target }, a, b);
 		EngineStandIn.RunFrames(2);
-		Put(player, new Vector2(3f, 0f));                     // the player is not what this switch answers to
+		Mech.Put(player, new Vector2(3f, 0f));                // the player is not what this switch answers to
 		Assert.False(target.IsTriggerOn);
-		Put(player, new Vector2(0f, 3f));
+		Mech.Put(player, new Vector2(0f, 3f));
 
 		var shot = Host.Inactive("Bullet");
 		shot.tag = "Bullet";
@@ -176,12 +164,12 @@ public class SwitchTests
 	{
 		var player = Mech.Level(new Vector2(0f, 3f));
 		var site = Build.Area<ReliveSite>("ReliveSite", new Vector2(0f, 3f), Vector2.one);
-		var plate = Switch(new Vector2(3f, 0f), Trigger.TriggerType.Instant, 0f, "Player");
+		var plate = Mech.Switch(new Vector2(3f, 0f), Trigger.TriggerType.Instant, 0f, "Player");
 		BridgeBrick a = Brick(new Vector2(0f, 5f)), b = Brick(new Vector2(1f, 5f));
 		var toggle = Toggle(ToggleType.Instant, new[] { plate }, a, b);
 		site.Set("resetLevels", new[] { plate.transform, toggle.transform });
 		EngineStandIn.RunFrames(2);
-		Put(player, new Vector2(3f, 0f));
+		Mech.Put(player, new Vector2(3f, 0f));
 		Assert.True(plate.IsTriggerOn);
 		Assert.True(a.anim.GetBool("toEmerge"));
 
@@ -191,7 +179,7 @@ public class SwitchTests
 		Assert.True(plate.anim.GetBool("toOff"));
 		Assert.Equal(new Vector2(0f, 3f), (Vector2)player.transform.position);
 		EngineStandIn.RunFrames(20);
-		Put(player, new Vector2(3f, 0f));
+		Mech.Put(player, new Vector2(3f, 0f));
 		Assert.True(plate.IsTriggerOn);
 		Assert.True(a.anim.GetBool("toEmerge"));
 		Host.NoExceptions();
