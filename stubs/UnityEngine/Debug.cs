@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (not rebuilt): the console log (kept in memory, errors also printed) and the gizmo and
+// Stand-in for the Unity engine (not rebuilt): the console log (kept in memory, exceptions also printed) and the gizmo and
 // debug-line drawing calls, which draw nothing.
 using System;
 using System.Collections.Generic;
@@ -9,13 +9,12 @@ namespace UnityEngine
 	{
 		/// <summary>Every line logged since the last reset, with "Error: "/"Warning: "/"Exception: " before the others.</summary>
 		internal static readonly List<string> lines = new List<string>();
-		internal static bool echo;
 
 		static void Write(string prefix, object message)
 		{
 			var line = prefix + (message == null ? "Null" : message.ToString());
 			lines.Add(line);
-			if (echo || prefix == "Exception: ") Console.Error.WriteLine(line);
+			if (prefix == "Exception: ") Console.Error.WriteLine(line);
 		}
 
 		public static void Log(object message) { Write("", message); }

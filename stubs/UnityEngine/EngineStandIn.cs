@@ -13,9 +13,6 @@ namespace UnityEngine
 		/// <summary>Everything logged since the last reset; exceptions thrown by the game's code start with "Exception: ".</summary>
 		public static IReadOnlyList<string> Log { get { return Debug.lines; } }
 
-		/// <summary>Also print every Debug.Log line to the console.</summary>
-		public static bool EchoLog { get { return Debug.echo; } set { Debug.echo = value; } }
-
 		public static void RunFrames(int n)
 		{
 			for (int i = 0; i < n; i++) EngineCore.RunFrame();
