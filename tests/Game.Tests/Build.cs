@@ -65,6 +65,20 @@ public static class Build
 		return player;
 	}
 
+	/// <summary>The level's camera rig: CameraControl (tag "CameraControl") with its animator, the camera below it (tag
+	/// "MainCamera"), and the Canvas_CameraMask prefab its Awake loads. AudioMgr plays from it.</summary>
+	public static CameraControl CameraRig()
+	{
+		MaskPrefab<Canvas_CameraMask>("Canvas_CameraMask", "masks", true);
+		var go = Host.Inactive("Main_Camera");
+		go.tag = "CameraControl";
+		var control = go.AddComponent<CameraControl>();
+		control.anim = go.AddComponent<Animator>();
+		Child(go, "Camera").AddComponent<Camera>().tag = "MainCamera";
+		go.SetActive(true);
+		return control;
+	}
+
 	/// <summary>A trigger box at a position, with the component T set up by the given action before it wakes.</summary>
 	public static T Area<T>(string name, Vector2 position, Vector2 size, Action<T> setup = null, string tag = "Untagged") where T : Component
 	{

@@ -16,14 +16,8 @@ public class CameraTests
 	static CameraControl Rig(Vector2 player)
 	{
 		Build.Player(player);
-		var go = Host.Inactive("Main_Camera");
-		go.tag = "CameraControl";
-		var control = go.AddComponent<CameraControl>();
-		control.anim = go.AddComponent<Animator>();
-		var camera = Build.Child(go, "Camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>().orthographicSize = 7.5f;
-		go.SetActive(true);
+		var control = Build.CameraRig();
+		control.GetComponentInChildren<Camera>().orthographicSize = 7.5f;
 		return control;
 	}
 

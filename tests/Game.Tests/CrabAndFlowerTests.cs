@@ -18,17 +18,6 @@ public class CrabAndFlowerTests
 		Build.Manager();
 	}
 
-	/// <summary>The scene camera rig AudioMgr plays from (bombs make their sound through it).</summary>
-	static void SceneCamera()
-	{
-		Build.MaskPrefab<Canvas_CameraMask>("Canvas_CameraMask", "masks", true);
-		var rig = Host.Inactive("Main_Camera");
-		rig.tag = "CameraControl";
-		rig.AddComponent<CameraControl>().anim = rig.AddComponent<Animator>();
-		Build.Child(rig, "Camera").AddComponent<Camera>();
-		rig.SetActive(true);
-	}
-
 	/// <summary>A flower-type boss on go (scene object or prefab): trigger body, animated skin with the controller, the
 	/// PathPoint children (world points as built), and cannons whose muzzles are one unit to the right.</summary>
 	static T Boss<T, TSkin>(GameObject go, float hp, int cannons, params Vector2[] points) where T : MonsterFlower where TSkin : MonsterFlowerAnimationController
@@ -218,7 +207,7 @@ public class CrabAndFlowerTests
 	[Fact]
 	public void SmallCrabHatchesFromALobbedEggWalksLaysPooledBombsAndAtHp2IsStunnedAndCarryable()
 	{
-		SceneCamera();
+		Build.CameraRig();
 		var player = Build.Player(Vector2.zero);
 		var hit = Weapon(player, 2f);
 		var crab = Crab(new Vector2(7f, 0f), EggPrefab(BombPrefab(1.5f)));
@@ -282,7 +271,7 @@ public class CrabAndFlowerTests
 	[Fact]
 	public void FlowerHopsLobsAVolleyIsStunnedByABombRecoversAndDiesTakingItsBulletsAlong()
 	{
-		SceneCamera();
+		Build.CameraRig();
 		Build.Player(new Vector2(0f, -20f));
 		var flower = Flower(new Vector2(7f, 0f));
 		var skin = flower.GetComponentInChildren<MonsterFlowerAnimationController>();
@@ -337,7 +326,7 @@ public class CrabAndFlowerTests
 	[Fact]
 	public void BombBesideAnIdleSmallCrabStunsItWithoutHurtAndStillHitsThePlayer()
 	{
-		SceneCamera();
+		Build.CameraRig();
 		var player = Build.Player(new Vector2(1f, 1f));
 		var bomb = Object.Instantiate(BombPrefab(2f), new Vector3(0f, 1f, 0f), Quaternion.identity).GetComponent<Bomb>();
 		var crab = Object.Instantiate(EggPrefab(bomb.gameObject), Vector3.zero, Quaternion.identity).GetComponent<MonsterSmalCrab>();

@@ -90,15 +90,11 @@ public class StartAndLevelTests
 	static void Rig()
 	{
 		Build.Player(Vector2.zero);
-		var cam = new GameObject("Main_Camera");
-		cam.tag = "CameraControl";
-		cam.AddComponent<CameraControl>().anim = cam.AddComponent<Animator>();
-		Build.Child(cam, "Camera").AddComponent<Camera>().tag = "MainCamera";
+		Build.CameraRig();
 	}
 
 	static void Levels()
 	{
-		Build.MaskPrefab<Canvas_CameraMask>("Canvas_CameraMask", "masks", true);
 		EngineStandIn.SetSceneContents("Level2", Rig);
 		EngineStandIn.SetSceneContents("Level1", Rig);
 	}

@@ -15,12 +15,7 @@ static class Mech
 	public static PlayerController Level(Vector2 playerAt)
 	{
 		Build.Manager();
-		Build.MaskPrefab<Canvas_CameraMask>("Canvas_CameraMask", "masks", true);
-		var cam = Host.Inactive("Main_Camera");
-		cam.tag = "CameraControl";
-		cam.AddComponent<CameraControl>().anim = cam.AddComponent<Animator>();
-		Build.Child(cam, "Camera").AddComponent<Camera>();
-		cam.SetActive(true);
+		Build.CameraRig();
 		var player = Build.Player(playerAt);
 		player.GetComponentInChildren<AreaDetectUnit>().Set("borderTags", new[] { "Bridge", "FloatIsle", "Ice", "Trigger" }).Set("centerTags", new[] { "Chasm", "Portal" });
 		var act = Build.Child(player.gameObject, "SpecialAct");

@@ -26,10 +26,7 @@ public class MenuAndToolTests
 	static void Rig()
 	{
 		Build.Player(Vector2.zero);
-		var rig = new GameObject("Main_Camera");
-		rig.tag = "CameraControl";
-		rig.AddComponent<CameraControl>().anim = rig.AddComponent<Animator>();
-		Build.Child(rig, "Camera").AddComponent<Camera>().tag = "MainCamera";
+		Build.CameraRig();
 	}
 
 	[Fact]
@@ -37,7 +34,6 @@ public class MenuAndToolTests
 	{
 		new PlayerPrefLoadSave().Save("isNotNewInstall", true);
 		EngineStandIn.RegisterScenes("Menu", "Movie");
-		Build.MaskPrefab<Canvas_CameraMask>("Canvas_CameraMask", "masks", true);
 		EngineStandIn.SetSceneContents("Movie", Rig);
 		var manager = Build.Manager();
 		Assert.True(manager.isNotNewInstall);
@@ -123,7 +119,6 @@ public class MenuAndToolTests
 	public void TheCutSceneRunsItsTimedContentsFadesTheSlideProjectsAndLoadsTheLevel()
 	{
 		EngineStandIn.RegisterScenes("Movie", "Level1");
-		Build.MaskPrefab<Canvas_CameraMask>("Canvas_CameraMask", "masks", true);
 		EngineStandIn.SetSceneContents("Level1", Rig);
 		Build.Manager();
 		var slide = Host.Inactive("Slide");

@@ -40,19 +40,6 @@ public class PlatformTests
 		return path;
 	}
 
-	/// <summary>The scene camera rig AudioMgr needs (its Init asks GameManager for the main camera).</summary>
-	static void SceneCamera()
-	{
-		var rig = Host.Inactive("Main_Camera");
-		rig.tag = "CameraControl";
-		rig.AddComponent<CameraControl>().anim = rig.AddComponent<Animator>();
-		var camera = Build.Child(rig, "Camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
-		Build.MaskPrefab<Canvas_CameraMask>("Canvas_CameraMask", "masks", true);
-		rig.SetActive(true);
-	}
-
 	[Fact]
 	public void SpiralOrbitsItsCentreCarryingTheRiderOfItsFloatingIsleAndReliveRestartsTheOrbit()
 	{
@@ -144,7 +131,7 @@ public class PlatformTests
 	{
 		Build.Manager();
 		var player = Build.Player(new Vector2(0f, 3f));
-		SceneCamera();
+		Build.CameraRig();
 		var crate = Build.Area<Mechanism>("Crate", new Vector2(0f, 1.5f), Vector2.one);
 		crate.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
 		crate.Set("hp", 3f).Set("fullHp", 3f);

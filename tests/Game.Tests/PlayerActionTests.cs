@@ -101,7 +101,6 @@ public class PlayerActionTests
 	/// <summary>The camera rig and the particles a portal trip loads, as the start registers them.</summary>
 	static CameraControl CameraRig()
 	{
-		Build.MaskPrefab<Canvas_CameraMask>("Canvas_CameraMask", "masks", true);
 		foreach (var name in new[] { "startTransportParticle", "endTransportParticle" })
 		{
 			var prefab = EngineStandIn.NewPrefab(name);
@@ -109,15 +108,7 @@ public class PlayerActionTests
 			main.duration = 1f;
 			EngineStandIn.RegisterResource(name, prefab);
 		}
-		var rig = Host.Inactive("Main_Camera");
-		rig.tag = "CameraControl";
-		var control = rig.AddComponent<CameraControl>();
-		control.anim = rig.AddComponent<Animator>();
-		var camera = Build.Child(rig, "Camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
-		rig.SetActive(true);
-		return control;
+		return Build.CameraRig();
 	}
 
 	static Portal Portal(Vector2 at, GameObject exit, float cruise)

@@ -26,19 +26,6 @@ public class PlayerHazardTests
 		return player;
 	}
 
-	/// <summary>The level's camera, whose object the audio manager plays its music from.</summary>
-	static void Camera()
-	{
-		Build.MaskPrefab<Canvas_CameraMask>("Canvas_CameraMask", "masks", true);
-		var go = Host.Inactive("Main_Camera");
-		go.tag = "CameraControl";
-		go.AddComponent<CameraControl>().anim = go.AddComponent<Animator>();
-		var camera = Build.Child(go, "Camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<UnityEngine.Camera>();
-		go.SetActive(true);
-	}
-
 	static FiniteState State(PlayerController player)
 	{
 		return player.Get<StateMachine>("sm").Get<FiniteState>("state");
@@ -163,7 +150,7 @@ public class PlayerHazardTests
 	public void SawSpikesAndBombHurtThroughInjureModuleWhoseHpBandsFireOnEntering()
 	{
 		var player = Player(Vector2.zero);
-		Camera();
+		Build.CameraRig();
 		var saw = Build.Area<Saw>("Saw", new Vector2(2f, 0f), Vector2.one, s =>
 		{
 			s.targetTags = new[] { "Player" };

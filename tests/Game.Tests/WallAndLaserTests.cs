@@ -8,19 +8,6 @@ public class WallAndLaserTests
 {
 	public WallAndLaserTests() { Host.Reset(); }
 
-	/// <summary>The scene camera rig AudioMgr needs (its Init asks GameManager for the main camera).</summary>
-	static void SceneCamera()
-	{
-		var rig = Host.Inactive("Main_Camera");
-		rig.tag = "CameraControl";
-		rig.AddComponent<CameraControl>().anim = rig.AddComponent<Animator>();
-		var camera = Build.Child(rig, "Camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
-		Build.MaskPrefab<Canvas_CameraMask>("Canvas_CameraMask", "masks", true);
-		rig.SetActive(true);
-	}
-
 	/// <summary>An InjureModule child whose one HP band [min, max) percent calls method on target, as set in the inspector.</summary>
 	static void Injure(GameObject owner, int min, int max, UnityEngine.Object target, string method)
 	{
@@ -61,7 +48,7 @@ public class WallAndLaserTests
 	public void ABombBreaksTheWallAndReliveRebuildsIt()
 	{
 		Build.Manager();
-		SceneCamera();
+		Build.CameraRig();
 		var go = Box("Wall", new Vector2(1.5f, 0f), false);
 		var wall = go.AddComponent<Wall>();
 		wall.anim = go.AddComponent<Animator>();
