@@ -16,7 +16,6 @@ namespace UnityEngine
 		internal static readonly List<PendingDestroy> pendingDestroy = new List<PendingDestroy>();
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		internal static int frame;
-		internal static bool inFixedStep;
 		/// <summary>Set while Instantiate builds a clone: no messages until its fields are copied.</summary>
 		internal static bool activationHeld;
 
@@ -64,7 +63,7 @@ namespace UnityEngine
 				var result = m.Invoke(c, ps.Length == 0 ? null : new[] { arg });
 				if (result is IEnumerator routine && c is MonoBehaviour mb && mb.gameObject.activeInHierarchy)
 				{
-					Coroutines.Start(mb, routine, null);
+					Coroutines.Start(mb, routine);
 				}
 			}
 			catch (TargetInvocationException e)
@@ -176,10 +175,8 @@ namespace UnityEngine
 			}
 			if (Time.timeScale > 0f)
 			{
-				inFixedStep = true;
 				Each("FixedUpdate");
 				PhysicsWorld.Step();
-				inFixedStep = false;
 				Coroutines.Resume(Coroutines.Phase.FixedUpdate);
 			}
 			Each("Update");

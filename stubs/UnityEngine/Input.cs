@@ -29,16 +29,13 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return InputState.down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return InputState.up.Contains(key); }
 		public static bool anyKey { get { return InputState.held.Count > 0 || InputState.mouseHeld.Count > 0; } }
-		public static bool anyKeyDown { get { return InputState.down.Count > 0 || InputState.mouseDown.Count > 0; } }
 		public static float GetAxis(string axisName) { return InputState.axes.TryGetValue(axisName, out var v) ? v : 0f; }
-		public static float GetAxisRaw(string axisName) { return Mathf.Round(GetAxis(axisName)); }
 		public static bool GetMouseButton(int button) { return InputState.mouseHeld.Contains(button); }
 		public static bool GetMouseButtonDown(int button) { return InputState.mouseDown.Contains(button); }
 		public static bool GetMouseButtonUp(int button) { return InputState.mouseUp.Contains(button); }
 		public static Vector3 mousePosition { get { return InputState.mouse; } }
 		public static int touchCount { get { return InputState.touches.Count; } }
 		public static Touch GetTouch(int index) { return InputState.touches[index]; }
-		public static bool multiTouchEnabled { get; set; } = true;
 	}
 
 	internal static class InputState

@@ -21,7 +21,6 @@ namespace UnityEngine
 			active = new Scene { name = buildScenes[index], buildIndex = index };
 			loaded.Add(active.name);
 			if (contents.TryGetValue(active.name, out var build)) build();
-			Time.LevelLoaded();
 			foreach (var b in EngineCore.Components<MonoBehaviour>().Where(b => b.gameObject.activeInHierarchy).ToArray())
 			{
 				EngineCore.Call(b, "OnLevelWasLoaded", index);
@@ -59,13 +58,10 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single, Additive }
-
 	public struct Scene
 	{
 		public string name { get; internal set; }
 		public int buildIndex { get; internal set; }
-		public bool isLoaded { get { return true; } }
 	}
 
 	public static class SceneManager

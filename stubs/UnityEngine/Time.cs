@@ -6,18 +6,13 @@ namespace UnityEngine
 		internal const float FrameSeconds = 0.02f;
 		static double s_Time, s_Unscaled;
 		static float s_TimeScale = 1f;
-		static double s_LevelLoadTime;
 
 		public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value; } }
 		public static float deltaTime { get { return FrameSeconds * s_TimeScale; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float unscaledDeltaTime { get { return FrameSeconds; } }
 		public static float fixedDeltaTime { get; set; } = FrameSeconds;
 		public static float time { get { return (float)s_Time; } }
-		public static float fixedTime { get { return (float)s_Time; } }
-		public static float unscaledTime { get { return (float)s_Unscaled; } }
 		public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
-		public static float timeSinceLevelLoad { get { return (float)(s_Time - s_LevelLoadTime); } }
 		public static int frameCount { get { return EngineCore.frame; } }
 
 		internal static void BeginFrame()
@@ -26,11 +21,9 @@ namespace UnityEngine
 			s_Unscaled += FrameSeconds;
 		}
 
-		internal static void LevelLoaded() { s_LevelLoadTime = s_Time; }
-
 		internal static void Reset()
 		{
-			s_Time = 0; s_Unscaled = 0; s_LevelLoadTime = 0;
+			s_Time = 0; s_Unscaled = 0;
 			s_TimeScale = 1f;
 			fixedDeltaTime = FrameSeconds;
 		}
