@@ -149,31 +149,27 @@ namespace DG.Tweening
             });
         }
 
-        // Fades the alpha only; the colour channels stay as they are.
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
         {
-            return Tweener.Create(target, duration, () =>
-            {
-                float a = target.color.a;
-                return e =>
-                {
-                    Color c = target.color;
-                    c.a = L(a, endValue, e);
-                    target.color = c;
-                };
-            });
+            return Fade(target, () => target.color, c => target.color = c, endValue, duration);
         }
 
         public static Tweener DOFade(this Image target, float endValue, float duration)
         {
+            return Fade(target, () => target.color, c => target.color = c, endValue, duration);
+        }
+
+        // Fades the alpha only; the colour channels stay as they are.
+        static Tweener Fade(UnityEngine.Object target, Func<Color> get, Action<Color> set, float endValue, float duration)
+        {
             return Tweener.Create(target, duration, () =>
             {
-                float a = target.color.a;
+                float a = get().a;
                 return e =>
                 {
-                    Color c = target.color;
+                    Color c = get();
                     c.a = L(a, endValue, e);
-                    target.color = c;
+                    set(c);
                 };
             });
         }
