@@ -74,7 +74,10 @@ public class GateView
     /// </summary>
     private void InstantOpenAnim()
     {
-        // Unlike the other open styles, this one never touches the main animator.
+        if (gate.anim)
+        {
+            gate.anim.SetBool(ConstValues.MechanismAnimationName.IS_OPEN, true);
+        }
         if (gate.anims.Length > 0)
         {
             for (int i = 0; i < gate.anims.Length; i++)

@@ -167,6 +167,7 @@ public class Spiral : MoveUnit, IRelive
     public void Relive()
     {
         RestoreMem("init");
+        deltaCtrlRadius = 0;
         lastPos = transform.position;
     }
 

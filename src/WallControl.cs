@@ -33,6 +33,10 @@ public class WallControl : Base
         // Hp is also lowered after the base handling, so whether damage counts twice depends on
         // what Base.TakeDamage does.
         Hp -= injureValue;
+        if (Hp <= 0)
+        {
+            Death();
+        }
     }
 
     public override void Death()

@@ -45,24 +45,24 @@ public class PlatformTests
 	{
 		Build.Manager();
 		var center = new GameObject("Center").transform;
-		var spiral = Isle<Spiral>(new Vector2(2f, 0f), s => s.Set("center", center).Set("radius", 2f).Set("maxRadius", 5f)
-			.Set("deltaAngle", 90f));
+		var spiral = Isle<Spiral>(new Vector2(2f, 0f), s => s.Set("center", center).Set("radius", 2f).Set("maxRadius", 2.5f)
+			.Set("deltaAngle", 90f).Set("deltaRadius", 10f));
 		var player = Build.Player(new Vector2(2f, 0f));
 		player.GetComponentInChildren<AreaDetectUnit>().Set("centerTags", new[] { "FloatIsle" });
 		var isle = spiral.transform.parent;
 
 		EngineStandIn.RunFrames(50);
-		Near(new Vector2(0f, 2f), isle.position);
+		Near(new Vector2(0f, 2.6f), isle.position);
 		Assert.True(player.isOnFloatIsle);
-		Assert.Equal(2f * 1.8f * Mathf.Deg2Rad, spiral.offset.magnitude, 3);
+		Assert.Equal(2.6f * 1.8f * Mathf.Deg2Rad, spiral.offset.magnitude, 3);
 		spiral.Stop();
 		EngineStandIn.RunFrames(2);
 		Near(isle.position, player.transform.position);
 
 		spiral.Relive();
 		EngineStandIn.RunFrames(1);
-		Near(new Vector2(2f, 0.06f), isle.position);
-		Near(new Vector2(0f, 2f), player.transform.position);
+		Near(new Vector2(2.2f, 0.07f), isle.position);
+		Near(new Vector2(0f, 2.6f), player.transform.position);
 		Host.NoExceptions();
 	}
 

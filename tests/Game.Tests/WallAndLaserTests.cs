@@ -76,13 +76,13 @@ public class WallAndLaserTests
 	}
 
 	[Fact]
-	public void WallControlLosesItsInjureNumberFromWhatRunsIntoIt()
+	public void WallControlLosesItsInjureNumberFromWhatRunsIntoItAndBreaksAtZero()
 	{
 		var go = Box("Partition", new Vector2(1f, 0f), false);
 		go.AddComponent<Rigidbody2D>().isKinematic = true;
 		var wall = go.AddComponent<WallControl>();
 		wall.InjureNumber = 2f;
-		wall.Set("hp", 5f);
+		wall.Set("hp", 2f);
 		go.SetActive(true);
 		var boulder = Box("Boulder", Vector2.zero, false);
 		boulder.AddComponent<Rigidbody2D>().velocity = new Vector2(3f, 0f);
@@ -90,8 +90,7 @@ public class WallAndLaserTests
 		boulder.SetActive(true);
 
 		EngineStandIn.RunFrames(30);
-		Assert.Equal(3f, wall.Hp);
-		Assert.True(boulder.transform.position.x < 0.01f + 0.5f, boulder.transform.position.ToString());
+		Assert.True(wall.Hp == 0f && wall == null);
 		Host.NoExceptions();
 	}
 
@@ -151,7 +150,7 @@ public class WallAndLaserTests
 		gate.anim.SetBool("isOpen", false);
 		gate.Relive();
 		EngineStandIn.RunFrames(1);
-		Assert.True(gate.isOpen && leaf.GetBool("isOpen") && !gate.anim.GetBool("isOpen"));
+		Assert.True(gate.isOpen && leaf.GetBool("isOpen") && gate.anim.GetBool("isOpen"));
 		Assert.Equal("doorOpen", EngineStandIn.AnimatorState(leaf));
 		Host.NoExceptions();
 	}
