@@ -11,7 +11,7 @@ public class AnimationPlayControl : MonoBehaviour
 {
     PlayerController playerController;
     Monster m_Monster;
-    ActiveObject activeObject;
+    Base activeObject;
     SkeletonAnimation skeletonAnimation;
     public List<string> runsName;
     Dropdown dd;
@@ -59,10 +59,10 @@ public class AnimationPlayControl : MonoBehaviour
         }
 
 
-        // Expects a Monster on the parent. The reference is cached, so it is looked up only once.
+        // Expects a player or a Monster on the parent, cached so it is looked up only once.
         if (activeObject == null)
         {
-            activeObject = transform.parent.GetComponent<Monster>();
+            activeObject = transform.parent.GetComponent<Base>();
         }
         skeletonAnimation = GetComponent<SkeletonAnimation>();
         if (runsName.Count > 0 && dd != null)

@@ -94,9 +94,6 @@ public class CodeMiniGame : MonoBehaviour {
         // the point images.
         GetComponent<Canvas>().worldCamera = Camera.main;
 
-        // The game is frozen while the panel is open, so every timed wait here has to use
-        // realtime.
-        Time.timeScale = 0;
         Immersion.Inputs.DisableInput();
         GameManager.Instance.Player.MoveEnd();
 
@@ -110,6 +107,9 @@ public class CodeMiniGame : MonoBehaviour {
 
     void OnEnable()
     {
+        // The game is frozen while the panel is open, so every timed wait here has to use
+        // realtime.
+        Time.timeScale = 0;
         // Camera and player are locked on every enable, not only the first, because the panel is
         // reopened with SetActive.
         GameManager.Instance.MainCamera.currentMode = CameraControl.CameraMoveMode.Freeze;

@@ -95,7 +95,7 @@ public class FingerSwitchLevel : MonoBehaviour {
 			}
 		}
 
-		if (Input.touchCount == 5)
+		if (Input.touchCount == 5 && Input.GetTouch (4).phase == TouchPhase.Began)
 		{
             SceneManager.LoadScene("LevelsShowTime");
             isLevelSelectScene = true;

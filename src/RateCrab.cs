@@ -36,6 +36,7 @@ public class RateCrab : Base
             anim.state.SetAnimation(0, "idle2", false).Complete+= delegate (Spine.AnimationState a,int b, int c) 
             {
                 Application.OpenURL(GameManager.Instance.urlRate);
+                GameManager.Instance.archive.Save("isRateCompleted", true);
                 gameObject.SetActive(false);
             };
         }

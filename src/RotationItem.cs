@@ -22,18 +22,16 @@ public class RotationItem : MonoBehaviour
 	
 	private void ItemRotationTouch()
 	{
-		if (Input.touchCount==1)
+		if (Input.touchCount==1&&Input.GetTouch(0).phase==TouchPhase.Began)
 		{
 			Touch fingerMove=Input.GetTouch(0);
-			// Unlike the mouse path, any hit with the tag rotates this object, not only a hit on
-			// itself.
+			// As in the mouse path, only a hit on this object, active and tagged, rotates it.
 			RaycastHit2D [] isPuzzle= Physics2D.RaycastAll(Camera.main.ScreenPointToRay(fingerMove.position).origin,Camera.main.ScreenPointToRay(fingerMove.position).direction);
 			foreach(RaycastHit2D hit2d in isPuzzle)
 			{
-				if(hit2d.transform.gameObject.activeSelf==true&&hit2d.transform.tag=="RotationPuzzleItem")
+				if(hit2d.transform.gameObject.activeSelf==true&&hit2d.transform.tag=="RotationPuzzleItem"&&transform==hit2d.transform)
 				{				
-					// Each frame the touch stays over an item adds 90 degrees, so holding spins
-					// it.
+					// Only the frame the touch begins adds 90 degrees, so holding does not spin it.
 					transform.Rotate(0,0,90);
 					return;
 				}

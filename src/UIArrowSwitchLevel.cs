@@ -46,17 +46,16 @@ public class UIArrowSwitchLevel : MonoBehaviour
         });
         btnNextLvl.onClick.AddListener(() =>
         {
-            // Going forward, reaching count-2 wraps to 0, so the end range differs from the back
-            // button.
+            // Going forward, count-1 or above wraps to 1, the same range as the back button.
             int sIndex = sceneIndex;
             sIndex++;
             if (sIndex <= 0)
             {
                 sIndex = SceneManager.sceneCountInBuildSettings - 2;
             }
-            else if (sIndex >= SceneManager.sceneCountInBuildSettings - 2)
+            else if (sIndex >= SceneManager.sceneCountInBuildSettings - 1)
             {
-                sIndex = 0;
+                sIndex = 1;
             }
 
             sceneIndex = sIndex;

@@ -357,6 +357,14 @@ public class CameraTests
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(InputOn());
 		Assert.Equal(CameraControl.CameraEffectMode.Normal, control.curEffectMode);
+
+		var player = GameObject.FindWithTag("Player").transform;
+		player.position = new Vector3(-5f, 0f, 0f);
+		EngineStandIn.RunFrames(1);
+		player.position = Vector3.zero;                   // back in: the panel opens and pauses again
+		EngineStandIn.RunFrames(1);
+		Assert.True(code.gameObject.activeSelf);
+		Assert.Equal(0f, Time.timeScale);
 		Host.NoExceptions();
 	}
 }

@@ -104,14 +104,13 @@ public class LevelPieceTests
 		go.AddComponent<BoxCollider2D>();
 		go.AddComponent<RotationItem>();
 		go.SetActive(true);
+		var other = new GameObject("Other").AddComponent<RotationItem>();   // untagged, not touched
 		EngineStandIn.RunFrames(1);
 
-		EngineStandIn.Touch(0, new Vector2(900f, 360f), TouchPhase.Began);
-		EngineStandIn.RunFrames(1);
-		Assert.Equal(0f, go.transform.eulerAngles.z);
-		EngineStandIn.Touch(0, new Vector2(640f, 360f), TouchPhase.Moved);
-		EngineStandIn.RunFrames(1);
+		EngineStandIn.Touch(0, new Vector2(640f, 360f), TouchPhase.Began);
+		EngineStandIn.RunFrames(2);                       // held: one quarter
 		Assert.Equal(90f, go.transform.eulerAngles.z, 3);
+		Assert.Equal(0f, other.transform.eulerAngles.z);
 		Host.NoExceptions();
 	}
 
@@ -167,9 +166,12 @@ public class LevelPieceTests
 	}
 
 	[Fact]
-	public void TheSpineAnimationFollowsTheMonstersStateWithTheMoveNameFromTheDropdown()
+	public void TheSpineAnimationFollowsTheMonstersOrPlayersStateWithTheMoveNameFromTheDropdown()
 	{
-		Build.Player(new Vector2(0f, -8f));
+		var skin = Host.Inactive("Skin", Build.Player(new Vector2(0f, -8f)).transform);
+		var playerSpine = skin.AddComponent<SkeletonAnimation>();
+		skin.AddComponent<AnimationPlayControl>().runsName = new System.Collections.Generic.List<string>();
+		skin.SetActive(true);
 		var dropdown = new GameObject("Dropdown_ChooseAnimaiton").AddComponent<Dropdown>();
 		SkeletonAnimation spine = null;
 		var monster = Monster(go =>
@@ -180,6 +182,7 @@ public class LevelPieceTests
 		});
 		EngineStandIn.RunFrames(2);
 		Assert.Equal("run", spine.AnimationName);
+		Assert.Equal("idle", playerSpine.AnimationName);
 		Assert.Equal(new[] { "run", "dash" }, dropdown.options.Select(o => o.text));
 
 		dropdown.value = 1;

@@ -187,6 +187,9 @@ public class MenuAndToolTests
 		EngineStandIn.RunFrames(1);
 		Assert.Equal(new[] { "market://details?id=test" }, EngineStandIn.OpenedUrls);
 		Assert.False(crabs[0].gameObject.activeSelf);
+		var again = Build.Area<RateCrab>("RateCrab", new Vector2(0f, 5f), Vector2.one);   // as on the next load
+		EngineStandIn.RunFrames(1);
+		Assert.False(again.gameObject.activeSelf);
 
 		player.position = new Vector3(-3f, 0f, 0f);
 		EngineStandIn.RunFrames(2);
@@ -290,6 +293,10 @@ public class MenuAndToolTests
 		next.onClick.Invoke();
 		EngineStandIn.RunFrames(20);
 		Assert.Equal("Level2", title.text);
+		next.onClick.Invoke();                            // going forward the last level is reached too
+		EngineStandIn.RunFrames(20);
+		Assert.Equal("Level3", title.text);
+		prev.onClick.Invoke();
 		prev.onClick.Invoke();
 		prev.onClick.Invoke();                            // before the first level comes the last one stepped to
 		EngineStandIn.RunFrames(20);
@@ -332,8 +339,8 @@ public class MenuAndToolTests
 		Assert.Equal("Level1", SceneManager.GetActiveScene().name);
 
 		for (int i = 0; i < 5; i++) EngineStandIn.Touch(i, new Vector2(100f * i, 300f), TouchPhase.Began);
-		EngineStandIn.RunFrames(1);
-		Assert.Equal("LevelsShowTime", SceneManager.GetActiveScene().name);
+		EngineStandIn.RunFrames(10);                      // held: one load
+		Assert.Equal(new[] { "LevelsShowTime", "Launch", "Level1", "LevelsShowTime" }, EngineStandIn.LoadedScenes);
 		Assert.True(finger);
 		Host.NoExceptions();
 	}
