@@ -42,6 +42,7 @@ public class BridgeBrick : MonoBehaviour, IEffect
     public void Vanish()
     {
         // The collider goes off before the fade, so riders lose support at once.
+        StopAllCoroutines();
         GetComponent<Collider2D>().enabled = false;
         anim.Play(ConstValues.MechanismAnimationName.BRIDGEBRICK_VANISH);
     }
@@ -51,6 +52,7 @@ public class BridgeBrick : MonoBehaviour, IEffect
     /// </summary>
     public void VanishImmediently()
     {
+        StopAllCoroutines();
         GetComponent<Collider2D>().enabled = false;
         anim.SetTrigger(ConstValues.MechanismAnimationName.BRIDGEBRICK_HIDDEN);
     }

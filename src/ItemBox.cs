@@ -172,7 +172,7 @@ public class ItemBox : Mechanism, Immersion.IEffect, IRelive
         float tmpdrag = 0;
         GameManager.Instance.archive.Load(id + "_ItemBox_drag"      , ref tmpdrag);
         mainBase.m_Rigidbody.drag                            = tmpdrag;
-        int tmphp = 0;
+        float tmphp = 0;
         GameManager.Instance.archive.Load(id + "_ItemBox_hp"        , ref tmphp);
         mainBase.Hp                                          = tmphp;
         GameManager.Instance.archive.Load(id + "_ItemBox_isThrown"  , ref isThrown);

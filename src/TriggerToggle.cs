@@ -20,9 +20,6 @@ public class TriggerToggle : MonoBehaviour, IMementoAction
 	[SerializeField]
 	private Trigger[] triggers;
 	
-	/// <summary>
-	/// Sequence modes latch this true; only DetectNormal sets it back to false.
-	/// </summary>
 	private bool isAllTriggersOn;
 	
 	private bool isTargetsOn;
@@ -219,16 +216,14 @@ public class TriggerToggle : MonoBehaviour, IMementoAction
 			for (int i = 0; i < triggers.Length; i ++) {
 				// Ordering counts: orderList must match the triggers array index by index, e.g.
 				// turning on [B,A] for array [A,B] gives 0 matches.
-				if (triggers [i] == orderList [i]) { //当完完整整按顺序全打开
+				if (triggers [i] == orderList [i] && triggers [i].IsTriggerOn) { //当完完整整按顺序全打开
 					orderCount ++;
 				}
 			}
 		}
 		
 		// With an empty triggers array both counts are 0, so this passes at once.
-		if (orderCount == triggers.Length) {
-			isAllTriggersOn = true;
-		}
+		isAllTriggersOn = orderCount == triggers.Length;
 	}
 
 	private void DetectSequenceFailInstant ()
@@ -303,16 +298,16 @@ public class TriggerToggle : MonoBehaviour, IMementoAction
 
 	public void CreateMem (string name)
 	{
-		// The keys hold no id, so every TriggerToggle in the scene writes to the same slots and
-		// the name argument is ignored.
-		GameManager.Instance.archive.Save ("TriggerToggle_isAllTriggersOn", isAllTriggersOn);
-		GameManager.Instance.archive.Save ("TriggerToggle_isTargetsOn", isTargetsOn);
+		string id = name + "_" + GetInstanceID ();
+		GameManager.Instance.archive.Save (id + "_TriggerToggle_isAllTriggersOn", isAllTriggersOn);
+		GameManager.Instance.archive.Save (id + "_TriggerToggle_isTargetsOn", isTargetsOn);
 	}
 
 	public void RestoreMem (string name)
 	{
-		GameManager.Instance.archive.Load ("TriggerToggle_isAllTriggersOn", ref isAllTriggersOn);
-		GameManager.Instance.archive.Load ("TriggerToggle_isTargetsOn", ref isTargetsOn);
+		string id = name + "_" + GetInstanceID ();
+		GameManager.Instance.archive.Load (id + "_TriggerToggle_isAllTriggersOn", ref isAllTriggersOn);
+		GameManager.Instance.archive.Load (id + "_TriggerToggle_isTargetsOn", ref isTargetsOn);
 	}
 	#endregion
 }

@@ -72,9 +72,12 @@ public class GroundTests
 		Assert.Equal(Base.ActiveState.Idle, player.currentActiveState);
 		Assert.False(box.anim.GetBool("isDeath"));
 
+		under.Emerge();                                       // raised again and sunk within 0.2 s: they stay sunk
+		underBox.Emerge();
 		under.VanishImmediently();
 		underBox.Vanish();
-		EngineStandIn.RunFrames(3);
+		EngineStandIn.RunFrames(12);
+		Assert.False(under.GetComponent<Collider2D>().enabled || underBox.GetComponent<Collider2D>().enabled);
 		Assert.True(under.anim.GetBool("toHidden"));
 		Assert.Equal("vanish", EngineStandIn.AnimatorState(underBox.anim));
 		Assert.Equal(Base.ActiveState.Death, player.currentActiveState);

@@ -250,7 +250,7 @@ public class ItemBoxTests
 	{
 		var player = Mech.Level(Vector2.zero);
 		var site = Build.Area<ReliveSite>("ReliveSite", Vector2.zero, Vector2.one);
-		var box = Mech.Box(new Vector2(1.2f, 0f));
+		var box = Mech.Box(new Vector2(1.2f, 0f), 2.5f);
 		site.Set("resetLevels", new[] { box.transform });
 		Mech.Area<Chasm>("Chasm", new Vector2(-9.25f, 0f), new Vector2(9.5f, 6f));
 		EngineStandIn.RunFrames(2);
@@ -266,6 +266,7 @@ public class ItemBoxTests
 		player.MeetEnemyDeath();
 		Assert.True(EngineStandIn.RunUntil(() => box.state == ItemBox.State.Idle, 200));
 		Assert.Equal(new Vector2(1.2f, 0f), (Vector2)box.transform.position);
+		Assert.Equal(2.5f, box.Hp);
 		Assert.True(box.m_Collider.enabled);
 		Assert.False(box.anim.GetBool("isDeath"));
 		Assert.Equal("Wall.Role.Trigger.Item", box.anim.GetComponent<SpriteRenderer>().sortingLayerName);

@@ -128,6 +128,48 @@ public class SwitchTests
 	}
 
 	[Fact]
+	public void SustainedSequenceToggleTakesItsTargetsBackWhenASwitchIsLetGo()
+	{
+		var player = Mech.Level(new Vector2(0f, 3f));
+		var box = Mech.Box(new Vector2(0f, -3f));
+		Trigger first = Mech.Switch(new Vector2(3f, 0f), Trigger.TriggerType.Sustained);
+		Trigger second = Mech.Switch(new Vector2(-3f, 0f), Trigger.TriggerType.Sustained);
+		BridgeBrick a = Brick(new Vector2(0f, 5f)), b = Brick(new Vector2(1f, 5f));
+		Toggle(ToggleType.SustainedSequence, new[] { first, second }, a, b);
+		EngineStandIn.RunFrames(2);
+		Mech.Put(box, new Vector2(3f, 0f));                   // held in order: the box on the first, the player on the second
+		Mech.Put(player, new Vector2(-3f, 0f));
+		Assert.True(a.anim.GetBool("toEmerge"));
+		Mech.Put(player, new Vector2(0f, 3f));                // the second let go
+		Assert.False(second.IsTriggerOn);
+		Assert.Equal("vanish", EngineStandIn.AnimatorState(a.anim));
+		Assert.Equal("vanish", EngineStandIn.AnimatorState(b.anim));
+		Host.NoExceptions();
+	}
+
+	[Fact]
+	public void JitSnapshotGivesEachToggleBackItsOwnState()
+	{
+		var player = Mech.Level(new Vector2(0f, 3f));
+		var held = Mech.Switch(new Vector2(3f, 0f), Trigger.TriggerType.Sustained);
+		var free = Mech.Switch(new Vector2(-3f, 0f), Trigger.TriggerType.Sustained);
+		BridgeBrick a = Brick(new Vector2(0f, 5f)), b = Brick(new Vector2(1f, 5f));
+		Toggle(ToggleType.Sustained, new[] { held }, a, a);
+		Toggle(ToggleType.Sustained, new[] { free }, b, b);
+		EngineStandIn.RunFrames(2);
+		Mech.Put(player, new Vector2(3f, 0f));                // the player holds the first toggle's brick up
+		Assert.True(a.anim.GetBool("toEmerge"));
+		GameManager.Instance.UpdateArchiveObjects();
+		GameManager.Instance.SaveGameJit();
+		a.anim.ResetTrigger("toEmerge");
+		GameManager.Instance.LoadGameJit();
+		EngineStandIn.RunFrames(2);                           // neither toggle takes the other's state for its own
+		Assert.False(a.anim.GetBool("toEmerge"));
+		Assert.NotEqual("vanish", EngineStandIn.AnimatorState(b.anim));
+		Host.NoExceptions();
+	}
+
+	[Fact]
 	public void BulletHitsAnInstantSwitchAndItsToggleStartsTheTargetsForGood()
 	{
 		var player = Mech.Level(new Vector2(0f, 3f));
