@@ -144,7 +144,7 @@ public class Ladder : MonoBehaviour
         {
             // This cancels the speed that the player's own input would give, so the sum in
             // SetPlayerVelocity leaves only the ladder's push.
-            negativeVelocity = -player.direction * player.maxSpeed;
+            negativeVelocity = -player.direction;
         }
         else
         {

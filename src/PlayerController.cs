@@ -276,14 +276,16 @@ public class PlayerController : Base, IEffect
                 // Applied only on the first overlapping ice area; nested areas just count, so
                 // leaving one of two keeps the ice.
                 externFriction = data.friction + friction >= 0 ? data.friction : -friction;
+                externAdditionSpeed = data.speed;
             }
         }
         else
         {
-            // Friction is reset only when the last overlapping ice area is left.
+            // Friction and speed are reset only when the last overlapping ice area is left.
             if (--m_StateEffect.Ice <= 0)
             {
                 externFriction = 0;
+                externAdditionSpeed = 0;
             }
         }
     }

@@ -58,6 +58,8 @@ public class PlayerSlipMoveEightDirState : FiniteState
                 break;
         }
         obstacleLayer = LayerMask.NameToLayer(ConstValues.LayerName.Obstacle);
+        // Read here, as the first FixedUpdate runs before this state's first Update.
+        UpdateInput();
     }
 
     public override void Update()
@@ -132,7 +134,8 @@ public class PlayerSlipMoveEightDirState : FiniteState
         // change per step, reaching full speed in 10 steps.
         self.velocity = Vector2.MoveTowards(self.velocity, inputDir * (self.maxSpeed + self.externAdditionSpeed), (self.friction + self.externFriction) * deltaTime);
         self.direction = self.velocity;
-        Vector2 deltaVelocity = self.velocity * deltaTime;
+        // The body's velocity (a ladder's push) is added to the player's own.
+        Vector2 deltaVelocity = (self.velocity + self.m_Rigidbody.velocity) * deltaTime;
 
         // On a floating isle the transform is moved directly instead of through the rigidbody.
         if (self.isOnFloatIsle)

@@ -94,13 +94,15 @@ public class GroundTests
 		EngineStandIn.RunFrames(2);
 		Assert.Equal(1.5f, mirror.m_ClipPlaneOffset, 3);
 
-		Mech.Hold(KeyCode.RightArrow, 30);
+		Mech.Hold(KeyCode.RightArrow, 40);
 		Assert.Equal(-45f, player.externFriction);
+		Assert.Equal(7f, player.velocity.x, 3);               // top speed 5 plus the ice's 2
 		EngineStandIn.RunFrames(15);
 		Assert.True(player.velocity.magnitude > 1f);          // on plain ground it would have stopped by now
 		Assert.True(EngineStandIn.RunUntil(() => player.velocity == Vector2.zero, 100));
 		Mech.Put(player, new Vector2(0f, 3f));
 		Assert.Equal(0f, player.externFriction);
+		Assert.Equal(0f, player.externAdditionSpeed);
 		Assert.Equal(4.5f, mirror.m_ClipPlaneOffset, 3);
 
 		Mech.Put(player, new Vector2(4f, -1f));
@@ -119,6 +121,27 @@ public class GroundTests
 		Assert.Equal(1f, sprite.color.a);
 		Assert.True(ice.GetComponent<Collider2D>().enabled);
 		Assert.Equal(-45f, player.externFriction);
+		Host.NoExceptions();
+	}
+
+	[Fact]
+	public void OnARightupLadderRightClimbsLeftGoesDownAndLettingGoStopsThePush()
+	{
+		var player = Mech.Level(Vector2.zero);
+		Mech.Area<Ladder>("Ladder", Vector2.zero, new Vector2(20f, 20f), "direction", 1, "offset", Vector2.one);   // Rightup
+		EngineStandIn.RunFrames(2);
+		Vector2 from = Vector2.zero;
+		foreach (var key in new[] { KeyCode.RightArrow, KeyCode.LeftArrow })
+		{
+			Mech.Hold(key, 20);
+			Assert.True(EngineStandIn.RunUntil(() => player.currentActiveState == Base.ActiveState.Idle, 20));
+			Vector2 at = player.transform.position;
+			EngineStandIn.RunFrames(10);
+			Assert.Equal(at, (Vector2)player.transform.position);
+			Assert.True(key == KeyCode.RightArrow ? at.y - from.y > 1f : at.y - from.y < -1f, $"{at} from {from}");
+			Assert.Equal(at.x - from.x, at.y - from.y, 2);     // along the slope
+			from = at;
+		}
 		Host.NoExceptions();
 	}
 

@@ -48,13 +48,13 @@ public class PlayerMoveTests
 		Assert.True(Idle(player));
 
 		EngineStandIn.PressKey(KeyCode.RightArrow);
-		EngineStandIn.RunFrames(4);
+		EngineStandIn.RunFrames(2);
 		Assert.IsType<PlayerSlipMoveEightDirState>(State(player));
 		Assert.True(player.anim.GetBool("isMoving"));
-		// Speeds up by friction × fixed step (50 × 0.02 = 1) a step, up to maxSpeed.
-		var speed = player.velocity.x;
+		// The first step jumps to minSpeed (1) and, like each step after, adds friction × fixed step (50 × 0.02 = 1), up to maxSpeed.
+		Assert.Equal(2f, player.velocity.x, 3);
 		EngineStandIn.RunFrames(1);
-		Assert.Equal(speed + 1f, player.velocity.x, 3);
+		Assert.Equal(3f, player.velocity.x, 3);
 		EngineStandIn.RunFrames(10);
 		Near(new Vector2(5f, 0f), player.velocity);
 		Assert.True(player.transform.position.x > 0.5f);
