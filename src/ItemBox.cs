@@ -58,6 +58,14 @@ public class ItemBox : Mechanism, Immersion.IEffect, IRelive
         sm = new StateMachine(this);
         injure = GetComponentInChildren<InjureModule>();
         areaDetector = GetComponentInChildren<AreaDetectUnit>();
+        // Losing a broken ground is judged at the end of the frame, as a bridge exit is.
+        mainBase.m_StateEffect.LandEvt += () => Immersion.Components.WaitEndOfFrame(this, () =>
+        {
+            if (mainBase.m_StateEffect.land <= 0 && mainBase.m_StateEffect.fall > 0 && !isThrown)
+            {
+                ChangeState(State.Death);
+            }
+        });
     }
     protected void Start()
     {

@@ -123,6 +123,14 @@ public class PlayerController : Base, IEffect
         pr.hp = Hp;
         pr.fullHp = FullHp;
         pr.MoveSpeed = maxSpeed;
+        // Losing a broken ground is judged next frame, as a float isle exit is.
+        m_StateEffect.LandEvt += () => Components.WaitNextFrame(this, () =>
+        {
+            if (ScanFallDeath() && currentActiveState != ActiveState.Death)
+            {
+                ChangeState(State.Death);
+            }
+        });
     }
 
     protected void Start()
@@ -139,12 +147,12 @@ public class PlayerController : Base, IEffect
     {
         UpdateZAxis();
         sm.Update();
-        if (!Application.isMobilePlatform)
+        if (!Application.isMobilePlatform && currentActiveState != ActiveState.Death && m_StateEffect.Transport <= 0)
         {
             if (Input.GetKeyDown(KeyCode.W) || Input.GetKeyDown(KeyCode.Joystick1Button6))
             {
                 // The dodge key is read after the state machine update, so a dodge request in this
-                // frame overrides the switch made in the update.
+                // frame overrides the switch made in the update, unless that was a death.
                 ChangeState(State.Dodge);
             }
         }

@@ -72,6 +72,8 @@ public class StateEffect
         set
         {
             land = value;
+            if (LandEvt != null)
+                LandEvt();
         }
     }
 

@@ -160,12 +160,13 @@ public class GroundTests
 	}
 
 	[Fact]
-	public void BrokenGroundBreaksUnderARiderDropsItAndIsWholeAgainWhenThePlayerRelives()
+	public void BrokenGroundOverAChasmBreaksUnderARiderDropsItWhatWalksOffFallsAndItIsWholeAgainWhenThePlayerRelives()
 	{
 		var player = Mech.Level(new Vector2(0f, 4f));
 		Build.Area<ReliveSite>("ReliveSite", new Vector2(0f, 4f), Vector2.one);
 		var box = Mech.Box(new Vector2(6f, 0f));
-		var ground = Mech.Area<BrokenGround>("Ground", new Vector2(3f, 0f), new Vector2(3f, 3f), "targetTag", new[] { "Item" },
+		Mech.Area<Chasm>("Chasm", new Vector2(3f, 0f), new Vector2(3f, 6f));
+		var ground = Mech.Area<BrokenGround>("Ground", new Vector2(3f, 0f), new Vector2(3f, 3f), "targetTag", new[] { "Item", "Player" },
 			"dropTime", 0.5f, "landTime", 1f);
 		ground.anim = ground.gameObject.AddComponent<Animator>();
 		GameObject.Find("ReliveSite").GetComponent<ReliveSite>().Set("resetLevels", new[] { ground.transform });
@@ -174,19 +175,24 @@ public class GroundTests
 		Assert.Equal(1, box.m_StateEffect.Land);
 		Assert.Equal("break", EngineStandIn.AnimatorState(ground.anim));
 		Assert.True(ground.GetComponent<Collider2D>().enabled);
+		Mech.Put(player, new Vector2(3.6f, 0f));
+		Assert.Equal(1, player.m_StateEffect.land);
+		Mech.Put(player, new Vector2(3.6f, 2.2f));               // off its far side, over the chasm
+		Assert.Equal(Base.ActiveState.Death, player.currentActiveState);
 
 		EngineStandIn.RunFrames(30);
 		Assert.False(ground.GetComponent<Collider2D>().enabled);
 		Assert.Equal(0, box.m_StateEffect.Land);
+		Assert.True(box.anim.GetBool("isDeath"));
+		Assert.True(box.anim.GetBool("toFall"));
 		EngineStandIn.RunFrames(5);
 		Assert.Equal(0, box.m_StateEffect.Land);
 
-		player.MeetEnemyDeath();
-		Assert.True(EngineStandIn.RunUntil(() => EngineStandIn.AnimatorState(ground.anim, 1) == "recover", 200));
+		Assert.True(EngineStandIn.RunUntil(() => player.currentActiveState == Base.ActiveState.Idle, 200));
+		Assert.Equal("recover", EngineStandIn.AnimatorState(ground.anim, 1));
 		Assert.True(ground.GetComponent<Collider2D>().enabled);
-		EngineStandIn.RunFrames(2);
-		Assert.Equal(1, box.m_StateEffect.Land);                // it holds (and breaks under) what stands on it again
-		Assert.Equal("break", EngineStandIn.AnimatorState(ground.anim));
+		Mech.Put(player, new Vector2(3f, 0f));
+		Assert.Equal(1, player.m_StateEffect.land);             // it holds what stands on it again
 		Host.NoExceptions();
 	}
 

@@ -51,6 +51,7 @@ public class PlayerActionTests
 		Assert.False(player.shadowAnim.gameObject.activeSelf);
 		Assert.True(player.anim.GetBool("toInjure"));
 		EngineStandIn.PressKey(KeyCode.RightArrow);
+		EngineStandIn.PressKey(KeyCode.W);                    // nor does the dodge key break the death
 		Assert.Equal(Vector2.zero, Immersion.Inputs.GetDirection());
 		EngineStandIn.ReleaseKey(KeyCode.RightArrow);
 
@@ -136,6 +137,8 @@ public class PlayerActionTests
 		EngineStandIn.PressKey(KeyCode.RightArrow);
 		Assert.True(EngineStandIn.RunUntil(() => player.m_StateEffect.transport == 1, 60));
 		EngineStandIn.ReleaseKey(KeyCode.RightArrow);
+		EngineStandIn.PressKey(KeyCode.W);                    // the dodge key does not break the trip
+		EngineStandIn.RunFrames(1);
 		Assert.Equal(new Vector2(2f, 0f), (Vector2)player.transform.position);
 		Assert.True(player.anim.GetBool("isTransport"));
 		Assert.Equal(Vector2.zero, Immersion.Inputs.GetDirection());
