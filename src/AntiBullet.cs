@@ -19,7 +19,10 @@ public class AntiBullet : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D other)
     {
-        if (other.CompareTag("Bullet") && hitEvt != null) hitEvt();
+        if (other.CompareTag("Bullet") && hitEvt != null)
+        {
+            hitEvt();
+        }
     }
 
 }

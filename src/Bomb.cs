@@ -10,7 +10,7 @@ using Immersion;
 /// </summary>
 [DisallowMultipleComponent]
 [AddComponentMenu("孤独星球/机关/炸弹/炸弹")]
-public class Bomb : Mechanism, IRelive
+public class Bomb : Mechanism
 {
     public Animator anim;
     [Tooltip("倒计时结束时动画的最高播放速度")]
@@ -27,7 +27,7 @@ public class Bomb : Mechanism, IRelive
     public BombSound sound;
     /// <summary>
     /// The countdown state calls Explode on every frame once its time is up, so only the first call
-    /// blasts; Boom and Relive arm the bomb again.
+    /// blasts; Boom arms the bomb again.
     /// </summary>
     private bool isExploded = false;
 
@@ -81,13 +81,5 @@ public class Bomb : Mechanism, IRelive
             }
         }
         anim.Play("death");
-    }
-
-    /// <summary>
-    /// A revived bomb item can count down and blast again.
-    /// </summary>
-    public void Relive()
-    {
-        isExploded = false;
     }
 }

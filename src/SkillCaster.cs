@@ -171,8 +171,8 @@ public class SkillCaster
                     countByOne--;
                 }
             }
-            // A skill with zero conditions also reaches zero and would be queued on every pass.
-            if (countByOne == 0)
+            // A skill with zero conditions also reaches zero and would be queued again after each cast.
+            if (countByOne == 0 && !skillCastList.Contains(skillList[i]))
             {
                 skillCastList.Add(skillList[i]);
                 for (int j = 0; j < skillConditionDict[skillList[i]].Count; j++)
@@ -233,10 +233,9 @@ public class SkillCaster
             if (!isCasting && skillCastList.Count > 0)
             {
                 OrderByPriority();
-                // The head skill runs but stays in skillCastList, so it is cast again after each
-                // cast window.
                 skillCastList[0]();
                 caster.StartCoroutine(WaitForCastTime(castTimeDict[skillCastList[0]]));
+                skillCastList.RemoveAt(0);
             }
             yield return null;
         }

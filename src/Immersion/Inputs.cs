@@ -86,14 +86,14 @@ namespace Immersion
 
         public static void DisableInput()
         {
+            isInputEnable = false;
+
             if (dirMode == null)
             {
                 return;
             }
 
             dirMode.DisableInput();
-
-            isInputEnable = false;
         }
 
         //获取输入方向

@@ -14,20 +14,22 @@ public class GameFlowTests
 	public void LaunchGoesThroughTheLoadingMaskIntoTheMenuWithInputOffMeanwhile()
 	{
 		var manager = Build.Manager("Release");
-		var player = Build.Player(Vector2.zero);
+		EngineStandIn.SetSceneContents("Menu", () => Build.Player(Vector2.zero));
 		EngineStandIn.RunFrames(1);
 		Assert.Equal(GameManager.GameStatus.Logo, manager.state);
 
 		var mask = Object.FindObjectOfType<CanvasLoading>();
 		Assert.NotNull(mask);
-		EngineStandIn.PressKey(KeyCode.RightArrow);
 		EngineStandIn.RunFrames(60);
-		Assert.Equal(Vector2.zero, Immersion.Inputs.GetDirection());
 		Assert.Equal("Launch", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 
 		Assert.True(EngineStandIn.RunUntil(() => manager.state == GameManager.GameStatus.Menu, 200));
 		Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		// A player in the loaded scene wakes under the mask and does not walk until it has vanished.
+		var player = Object.FindObjectOfType<PlayerController>();
+		EngineStandIn.PressKey(KeyCode.RightArrow);
 		Assert.True(EngineStandIn.RunUntil(() => !mask.gameObject.activeSelf, 200));
+		Assert.Equal(Vector2.zero, (Vector2)player.transform.position);
 		Assert.False(mask.isMaskReady);
 		Host.NoExceptions();
 	}

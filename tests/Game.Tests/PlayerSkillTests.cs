@@ -98,9 +98,10 @@ public class PlayerSkillTests
 		var caster = new GameObject("Caster").AddComponent<Caster>();
 		EngineStandIn.RunFrames(1);
 		var skills = caster.Get<SkillCaster>("skillCaster");
-		var ready = Method<SkillCaster.Condition>(caster, "BFGf");
-		skills.AddSkill(Method<SkillCaster.Skill>(caster, "SkillA"), 0.5f, 1, new ConditionStruct(ready, ConditionType.Normal));
-		skills.AddSkill(Method<SkillCaster.Skill>(caster, "SkillC"), 0.5f, 3, new ConditionStruct(() => true, ConditionType.Fixed));
+		bool ready = true;
+		int polls = 0;
+		skills.AddSkill(Method<SkillCaster.Skill>(caster, "SkillA"), 0.5f, 1, new ConditionStruct(() => ready, ConditionType.Normal));
+		skills.AddSkill(Method<SkillCaster.Skill>(caster, "SkillC"), 0.5f, 3, new ConditionStruct(() => polls++ == 0, ConditionType.Fixed));
 		skills.AddSkill(Method<SkillCaster.Skill>(caster, "SkillB"), 0.5f, 9, new ConditionStruct(() => false, ConditionType.Normal));
 
 		EngineStandIn.PressMouse(0);
@@ -109,7 +110,7 @@ public class PlayerSkillTests
 		EngineStandIn.RunFrames(5);
 		Assert.Equal(new[] { "Skill C" }, Casts());
 		EngineStandIn.RunFrames(25);
-		Assert.Equal(new[] { "Skill C", "Skill C" }, Casts());
+		Assert.Equal(new[] { "Skill C", "Skill A" }, Casts());
 
 		EngineStandIn.PressMouse(1);
 		EngineStandIn.RunFrames(1);
@@ -118,7 +119,11 @@ public class PlayerSkillTests
 		EngineStandIn.RunFrames(45);
 		Assert.Equal("Skill D", Casts().Last());
 		EngineStandIn.RunFrames(10);
-		Assert.Equal("Skill C", Casts().Last());
+		Assert.Equal("Skill A", Casts().Last());
+		ready = false;
+		int casts = Casts().Length;
+		EngineStandIn.RunFrames(100);
+		Assert.Equal(casts + 1, Casts().Length);
 		Host.NoExceptions();
 	}
 

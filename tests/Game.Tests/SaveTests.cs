@@ -119,11 +119,13 @@ public class AnalyticsAndLicenceTests
 	public void TheLicenceCheckRefusesAndStartsNothing()
 	{
 		EngineStandIn.RegisterScenes("Launch", "Menu", "Movie");
+		Build.MaskPrefab<CanvasLoading>("Canvas_Loading", "mask", false);
 		var manager = Build.Manager();
 		var sdk = new GameObject("SDK").AddComponent<Immersion.SDK>();
 		Assert.ThrowsAny<System.Exception>(() => sdk.CheckLicenseToStartGame());
-		EngineStandIn.RunFrames(60);
+		EngineStandIn.RunFrames(150);
 		Assert.Empty(EngineStandIn.LoadedScenes);
 		Assert.Contains("com.unity3d.player.UnityPlayer.currentActivity", EngineStandIn.JniCalls);
+		Host.NoExceptions();
 	}
 }
