@@ -53,9 +53,10 @@ static class Program
 	{
 		EngineStandIn.RunFrames(frames);
 		var player = GameObject.FindGameObjectWithTag("Player");
-		Console.WriteLine("{0,-28} frame {1,4}  state {2,-5} scene {3,-7} player {4}", what, EngineStandIn.Frame,
+		var camera = GameObject.FindGameObjectWithTag("CameraControl");
+		Console.WriteLine("{0,-28} frame {1,4}  state {2,-5} scene {3,-7} player {4,-16} camera {5}", what, EngineStandIn.Frame,
 			GameManager.Instance.state, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name,
-			player ? player.transform.position.ToString() : "-");
+			player ? player.transform.position.ToString() : "-", camera ? camera.transform.position.ToString() : "-");
 		for (; logged < EngineStandIn.Log.Count; logged++)
 		{
 			if (EngineStandIn.Log[logged].StartsWith("Exception")) Console.WriteLine(EngineStandIn.Log[logged]);
@@ -153,11 +154,15 @@ static class Program
 		camera.AddComponent<Camera>();
 	}
 
-	/// <summary>A level: its camera, its level manager, a relive site where the player starts and, to its right, the
-	/// exit to the next level.</summary>
+	/// <summary>A level: its camera, its map boundary (x -6..4, y -3..3), its level manager, a relive site where the
+	/// player starts and, to its right, the exit to the next level.</summary>
 	static void Level(string next)
 	{
 		SceneCamera();
+		var boundary = new GameObject("MapBoundary");
+		boundary.tag = "MapBoundary";
+		foreach (var edge in new[] { new Vector3(-6f, 0f), new Vector3(4f, 0f), new Vector3(0f, 3f), new Vector3(0f, -3f) })
+			Child(boundary, "Edge").transform.position = edge;
 		new GameObject("LevelManager").AddComponent<LevelManager>();
 		var relive = new GameObject("ReliveSite");
 		relive.tag = "Relive";

@@ -73,7 +73,7 @@ public class CameraControl : MonoBehaviour, IRelive
     /// <summary>
     /// 相机边界
     /// </summary>
-    private Vector3[] boundary = new Vector3[4];
+    private Vector3[] boundary = { Vector3.one * float.NegativeInfinity, Vector3.one * float.PositiveInfinity, Vector3.one * float.PositiveInfinity, Vector3.one * float.NegativeInfinity };
 
     #region FocusMove相关参数
     private float focusTime = 2f;//相机动画中对焦元素顿下的时间
@@ -163,7 +163,7 @@ public class CameraControl : MonoBehaviour, IRelive
         state.Update();
     }
 
-    private void CorrectionPos()
+    public void CorrectionPos()
     {
         float px = Mathf.Clamp(transform.position.x, boundary[0].x, boundary[1].x); 
         float py = Mathf.Clamp(transform.position.y, boundary[3].y, boundary[2].y); 
@@ -193,6 +193,7 @@ public class CameraControl : MonoBehaviour, IRelive
             totalTime += focusMoveDuration + focusTime;
         }
         transform.DOMove(tempOrt, focusMoveDuration).SetDelay(totalTime);
+        StartCoroutine(ChangeModeAfterTime(CameraMoveMode.只有缓动, totalTime + focusMoveDuration));
 
         // The tweens already hold their target positions, so the list can be cleared for the next
         // call.

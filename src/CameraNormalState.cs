@@ -8,6 +8,7 @@ public class CameraNormalState : CameraState
     public CameraNormalState(CameraControl camera) : base(camera)
     {
         camera.curEffectMode = CameraControl.CameraEffectMode.Normal;
+        camera.currentMode = CameraControl.CameraMoveMode.只有缓动;
 
         normalSize = camera.normalSize;
 
@@ -28,8 +29,8 @@ public class CameraNormalState : CameraState
 
     private void FollowPlayer()
     {
-        // Without a player, the camera stays where it is.
-        if (!player)
+        // Without a player, or while frozen, the camera stays where it is.
+        if (!player || camera.currentMode == CameraControl.CameraMoveMode.Freeze)
         {
             return;
         }  
@@ -49,6 +50,7 @@ public class CameraNormalState : CameraState
             // with speed 3, about 5% of the remaining distance is covered per frame.
             camera.transform.position = Vector3.Slerp(camera.transform.position, position, Time.deltaTime * camera.moveSpeed);//使用插值运算，使得镜头平滑过渡至player
         }
+        camera.CorrectionPos();
 
     }
 }

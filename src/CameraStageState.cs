@@ -7,7 +7,7 @@ public class CameraStageState : CameraState
     public CameraStageState(CameraControl camera) : base(camera)
     {
         camera.curEffectMode = CameraControl.CameraEffectMode.Stage;
-        // Freeze is set here and is not restored when this state exits.
+        // Freeze is set here; the normal state that follows sets the mode back.
         camera.currentMode = CameraControl.CameraMoveMode.Freeze;
 
         // 更新位置；

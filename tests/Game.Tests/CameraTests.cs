@@ -37,18 +37,43 @@ public class CameraTests
 	}
 
 	[Fact]
-	public void NormalStateEasesAfterThePlayerAndSnapsOnceClose()
+	public void NormalStateEasesAfterThePlayerSnapsOnceCloseAndStaysInsideTheMapBoundary()
 	{
+		var boundary = new GameObject("MapBoundary");     // left and right x, top and bottom y
+		boundary.tag = "MapBoundary";
+		foreach (var edge in new[] { new Vector2(-6f, 0f), new Vector2(6f, 0f), new Vector2(0f, 4f), new Vector2(0f, -3f) })
+			Build.Child(boundary, "Edge").transform.position = edge;
 		var control = Rig(new Vector2(1f, 2f));
 		Assert.Equal(new Vector3(1f, 2f, -10f), control.transform.position);
 		EngineStandIn.RunFrames(1);
 
 		var player = GameObject.FindWithTag("Player").transform;
-		player.position = new Vector3(9f, 6f, 0f);
+		player.position = new Vector3(5f, -2f, 0f);
 		EngineStandIn.RunFrames(1);
-		Assert.InRange(control.transform.position.x, 1.1f, 8f);
+		Assert.InRange(control.transform.position.x, 1.1f, 4.9f);
 		Assert.True(EngineStandIn.RunUntil(() => control.transform.position == player.position + Vector3.back * 10, 400));
+		player.position = new Vector3(15f, 15f, 0f);
+		EngineStandIn.RunFrames(400);
+		Assert.Equal(new Vector2(6f, 4f), (Vector2)control.transform.position);
 		Assert.Equal(CameraControl.CameraEffectMode.Normal, control.curEffectMode);
+		Host.NoExceptions();
+	}
+
+	[Fact]
+	public void FocusMoveHoldsAtEachPointOfItsPathThenReturnsAndFollowsThePlayerAgain()
+	{
+		var control = Rig(Vector2.zero);
+		EngineStandIn.RunFrames(1);
+		var path = new GameObject("FocusPath");
+		Build.Child(path, "Point").transform.position = new Vector3(8f, 3f, 0f);
+		control.FocusMove(path.transform);
+		EngineStandIn.RunFrames(100);                     // 2 s: at the point, holding
+		Assert.Equal(new Vector3(8f, 3f, -10f), control.transform.position);
+		EngineStandIn.RunFrames(105);                     // 4.1 s: the path done, easing again
+		Assert.Equal(CameraControl.CameraMoveMode.只有缓动, control.currentMode);
+		var player = GameObject.FindWithTag("Player").transform;
+		player.position = new Vector3(-4f, 2f, 0f);
+		Assert.True(EngineStandIn.RunUntil(() => control.transform.position == player.position + Vector3.back * 10, 400));
 		Host.NoExceptions();
 	}
 
@@ -147,6 +172,8 @@ public class CameraTests
 		GameObject.FindWithTag("Player").transform.position = new Vector3(4f, 0f, 0f);
 		Assert.True(EngineStandIn.RunUntil(() => Mathf.Abs(control.transform.position.x - 6f) < 0.02f, 400));
 		Assert.Equal(CameraControl.CameraEffectMode.Stage, control.curEffectMode);
+		control.ChangeToNormalState();                    // the stage's freeze does not hold the follow
+		Assert.True(EngineStandIn.RunUntil(() => (Vector2)control.transform.position == new Vector2(4f, 0f), 400));
 		Host.NoExceptions();
 	}
 
