@@ -281,12 +281,105 @@ public class Monster : ActiveObject
     }
 
     /// <summary>
-    /// The float argument only selects this overload; its value is unused. The view test along the
-    /// facing lives in Actions.DetectView, as for Detection().
+    /// The float argument only selects this overload; its value is unused.
     /// </summary>
     public void Detection(float version)
     {
-        Detection();
+        Collider2D[] colliders = Physics2D.OverlapCircleAll(new Vector2(transform.position.x, transform.position.y), DetectionDistance, 1024);
+        foreach (var item in colliders)
+        {
+            if (item.transform.tag == "Player")
+            {
+                Vector2 vectorPos = new Vector2((item.transform.position - transform.position).x, (item.transform.position - transform.position).y);
+                Debug.DrawLine(new Vector2(transform.position.x, transform.position.y), new Vector2(item.transform.position.x, item.transform.position.y), Color.red);
+                // The first hit along the line to the player decides visibility; if it is anything
+                // other than the player, detection stops and lastPlayerPos keeps its previous
+                // value.
+                RaycastHit2D[] raycastHit2Ds = Physics2D.RaycastAll((Vector2)transform.position, vectorPos, 20f, 3072);
+                if (raycastHit2Ds.Length != 0)
+                {
+                    if (raycastHit2Ds[0].collider != null)
+                    {
+                        if (raycastHit2Ds[0].transform.tag != "Player")
+                        {
+
+                            return;
+                        }
+                    }
+                }
+
+                switch (m_Direction)
+                {
+                    case MoveDirection.Up:
+                        // One degree is taken off the half-angle, so with DetectionAngle 180 the
+                        // player must be within 89 degrees of the facing.
+                        if (Vector2.Angle(Vector2.up, vectorPos) <= DetectionAngle / 2 - 1)
+                        {
+                            lastPlayerPos = new Vector2(item.transform.position.x, item.transform.position.y);
+                        }
+                        else
+                        {
+                            lastPlayerPos = ConstVectorValue.ConstVectorValue_Vector2;
+                        }
+                        Debug.DrawRay(transform.position, vectorPos, Color.yellow);
+                        Debug.DrawRay(transform.position, Vector2.up * 100, Color.yellow);
+                        break;
+                    case MoveDirection.Down:
+                        if (Vector2.Angle(Vector2.down, vectorPos) <= DetectionAngle / 2 - 1)
+                        {
+                            lastPlayerPos = new Vector2(item.transform.position.x, item.transform.position.y);
+                        }
+                        else
+                        {
+                            lastPlayerPos = ConstVectorValue.ConstVectorValue_Vector2;
+                        }
+                        Debug.DrawRay(transform.position, vectorPos, Color.yellow);
+                        Debug.DrawRay(transform.position, Vector2.down * 100, Color.yellow);
+                        break;
+                    case MoveDirection.Left:
+                        if (Vector2.Angle(Vector2.left, vectorPos) <= DetectionAngle / 2 - 1)
+                        {
+                            lastPlayerPos = new Vector2(item.transform.position.x, item.transform.position.y);
+                        }
+                        else
+                        {
+                            lastPlayerPos = ConstVectorValue.ConstVectorValue_Vector2;
+                        }
+                        Debug.DrawRay(transform.position, vectorPos, Color.yellow);
+                        Debug.DrawRay(transform.position, Vector2.left * 100, Color.yellow);
+                        break;
+                    case MoveDirection.Right:
+                        if (Vector2.Angle(Vector2.right, vectorPos) <= DetectionAngle / 2 - 1)
+                        {
+                            lastPlayerPos = new Vector2(item.transform.position.x, item.transform.position.y);
+                        }
+                        else
+                        {
+                            lastPlayerPos = ConstVectorValue.ConstVectorValue_Vector2;
+                        }
+                        Debug.DrawRay(transform.position, vectorPos, Color.yellow);
+                        Debug.DrawRay(transform.position, Vector2.right * 100, Color.yellow);
+                        break;
+                    default:
+                        break;
+                }
+                // Stops scanning at the first player collider so later colliders cannot overwrite
+                // the result.
+                break;
+            }
+            else
+            {
+                // A non-player collider found before the player resets the result; the player, if
+                // found later, sets it again.
+                lastPlayerPos = ConstVectorValue.ConstVectorValue_Vector2;
+            }
+        }
+        // With nothing in range the player is treated as unseen.
+        if (colliders.Length == 0)
+        {
+            lastPlayerPos = ConstVectorValue.ConstVectorValue_Vector2;
+        }
+
     }
 
     #endregion

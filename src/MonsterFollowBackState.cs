@@ -38,7 +38,7 @@ public class MonsterFollowBackState : MonsterState
             m_Target.m_StateMachine.ChangeState(m_Target.m_FollowState);
         }
         //如果没发现玩家，就看看是否已经回到原点
-        else if (Vector3.Distance(m_Target.transform.position,new Vector3(m_Target.startFollowPos.x,m_Target.startFollowPos.y,m_Target.transform.position.z))<=0.5f)
+        else if (m_Target.m_FindPath.m_PathList.Count == 0)
         {
             //回到起始点以后就进入巡逻状态
             m_Target.transform.position = new Vector3(m_Target.startFollowPos.x, m_Target.startFollowPos.y, m_Target.transform.position.z);

@@ -40,9 +40,9 @@ public class MonsterSkillLaserAttackState : MonsterState
 		}
 		this.LaserInstance = GameObject.FindGameObjectWithTag("BossLaser");
 		this.li = this.LaserInstance.GetComponent<LaserInstance>();
-		// The listener is added only if there are no persistent listeners, so runtime listeners
-		// added before are not counted.
-		if (this.li.laserAttackEvent.GetPersistentEventCount() == 0)
+		// The listener is added once, on the first entry (before the trace is looked up), and only
+		// if there are no persistent listeners.
+		if (this.laserLT == null && this.li.laserAttackEvent.GetPersistentEventCount() == 0)
 		{
 			this.li.laserAttackEvent.AddListener(new UnityAction<Collider2D>(this.UseLaserAttack));
 		}
@@ -136,8 +136,6 @@ public class MonsterSkillLaserAttackState : MonsterState
 	public override void Exit(Base activeObject)
 	{
 		base.Exit(activeObject);
-		// Clearing the configured length means the next beam starts at zero until set again.
-		this.m_Target.currentLaserAttackSkillSetting.LaserLength = 0f;
 		this.m_Target.mac.MonsterAttackAnimation(0);
 	}
 

@@ -216,7 +216,7 @@ public class BossTests
 	[Fact]
 	public void ATraceOnAWallHoldsTheBuildBodyForItsDurationAndTheLaserStartsAgainAfter()
 	{
-		Build.Player(new Vector2(4, 0), hp: 9);
+		var player = Build.Player(new Vector2(4, 0), hp: 9);
 		MonsterTests.Wall(new Vector2(8, 0), new Vector2(0.5f, 2));
 		var boss = LaserBoss(Vector2.zero);
 		var fight = boss.m_FightState;
@@ -226,10 +226,16 @@ public class BossTests
 		Assert.True(EngineStandIn.RunUntil(() => Skill(boss) == fight.m_MonsterSkillBuildBodyState, 40));
 		Assert.True(EngineStandIn.RunUntil(() => Skill(boss) == fight.m_MonsterSkillLaserAttackState, 60));
 		Assert.True(EngineStandIn.RunUntil(() => Skill(boss) == fight.m_MonsterSkillBuildBodyState, 60));
+		player.transform.position = new Vector3(4, 3, 0);
 		EngineStandIn.RunFrames(45);
 		Assert.Same(fight.m_MonsterSkillBuildBodyState, Skill(boss));
 		Assert.True(EngineStandIn.RunUntil(() => Skill(boss) == fight.m_MonsterSkillLaserAttackState, 10));
 		Assert.Equal(6, AttackState(boss));
+		// The third beam is as long as the first and, stepped into, costs one hp as the first did.
+		player.transform.position = new Vector3(4, 0, 0);
+		EngineStandIn.RunFrames(2);
+		Assert.Equal(new Vector3(6, 0, 0), boss.transform.Find("Laser").GetComponent<LineRenderer>().GetPosition(1));
+		Assert.Equal(7f, player.Hp);
 		Assert.False(boss.currentLaserAttackSkillSetting.isFinishLaserAttack);
 		Assert.True(boss.GetComponent<BoxCollider2D>().enabled);
 		Assert.True(boss.mac.anim.enabled);

@@ -133,7 +133,7 @@ public class MonsterTests
 	public void SeenPlayerIsChasedUntilLostThenTheMonsterGoesHomeAndPatrolsAndKillsOnTouch()
 	{
 		var player = Build.Player(new Vector2(-4, 0));
-		PathGrid(new Vector2(20, 20));
+		PathGrid(new Vector2(20, 20)).nodeRadius = 0.5f; // 1-unit cells: the path home ends once on home's node
 		var m = Monster(Vector2.zero, new[] { Vector2.zero, new Vector2(3, 0) }, setup: x =>
 		{
 			x.DetectionDistance = 5;
@@ -149,6 +149,12 @@ public class MonsterTests
 		float before = Vector2.Distance(m.transform.position, player.transform.position);
 		EngineStandIn.RunFrames(30);
 		Assert.True(Vector2.Distance(m.transform.position, player.transform.position) < before - 0.5f);
+		// Just out of range and hidden behind a wall, the player keeps its last seen place and is still chased.
+		var at = m.transform.position;
+		Wall(at + Vector3.left * 3, new Vector2(0.5f, 2));
+		player.transform.position = at + Vector3.left * 7.2f;
+		EngineStandIn.RunFrames(2);
+		Assert.Same(m.m_FollowState, m.m_StateMachine.m_CurrentState);
 
 		player.transform.position = new Vector3(-9, 9, 0);
 		Assert.True(EngineStandIn.RunUntil(() => m.m_StateMachine.m_CurrentState == m.m_FollowBackState, 5));
