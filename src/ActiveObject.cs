@@ -132,7 +132,7 @@ public class ActiveObject : Base
         m_DirectionSeq[AnimationName].gameObject.SetActive(true);
         foreach (KeyValuePair<string, Transform> i in m_DirectionSeq)
         {
-            if (i.Key != AnimationName)
+            if (i.Key != AnimationName && i.Value != null)
             {
                 m_DirectionSeq[i.Key].gameObject.SetActive(false);
             }

@@ -36,11 +36,12 @@ public class CameraCruiseState : CameraState
     }
 
     /// <summary>
-    /// Kills only the last tween created, the return or hold tween, so Complete is not called.
+    /// Stops every tween of the cruise and ends it as Complete does.
     /// </summary>
     private void Relive()
     {
-        cameraTween.Kill();
+        camera.transform.DOKill();
+        Complete();
     }
 
 

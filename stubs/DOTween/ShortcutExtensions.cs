@@ -103,6 +103,21 @@ namespace DG.Tweening
             return n;
         }
 
+        // Kills the live tweens of this transform without completing them; returns how many.
+        public static int DOKill(this Transform target)
+        {
+            int n = 0;
+            foreach (Tween t in DOTweenComponent.Live())
+            {
+                if (t.target == target && t.active)
+                {
+                    t.Kill();
+                    n++;
+                }
+            }
+            return n;
+        }
+
         public static Tweener DOOrthoSize(this Camera target, float endValue, float duration)
         {
             return Tweener.Create(target, duration, () =>

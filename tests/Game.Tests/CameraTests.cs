@@ -125,6 +125,17 @@ public class CameraTests
 		Assert.False(control.isCruiseReturn);
 		Assert.True(InputOn());
 		Assert.True(EngineStandIn.RunUntil(() => control.transform.position == new Vector3(0f, 0f, -10f), 400));
+
+		// A relive during a cruise with return ends the cruise; the camera follows the player from the relive site.
+		var player = GameManager.Instance.Player;
+		player.reliveSite = Build.Area<ReliveSite>("ReliveSite", new Vector2(-3f, 0f), Vector2.one, s => s.Set("resetLevels", new[] { control.transform }));
+		control.isCruiseReturn = true;
+		control.ChangeToCruiseState(new[] { Point(new Vector2(5f, 0f), 0.5f, 0.5f), Point(new Vector2(5f, 5f), 0.5f, 5f) }, CameraControl.CruiseMode.Normal);
+		EngineStandIn.RunFrames(15);
+		player.MeetEnemyDeath();
+		Assert.True(EngineStandIn.RunUntil(() => control.curEffectMode == CameraControl.CameraEffectMode.Normal, 300));
+		Assert.True(InputOn());
+		Assert.True(EngineStandIn.RunUntil(() => control.transform.position == new Vector3(-3f, 0f, -10f), 400));
 		Host.NoExceptions();
 	}
 

@@ -70,7 +70,8 @@ public class MonsterTests
 		string shown = null;
 		foreach (var name in new[] { "Up", "Down", "Left", "Right" })
 		{
-			if (m.transform.Find(name).gameObject.activeSelf)
+			var child = m.transform.Find(name);
+			if (child != null && child.gameObject.activeSelf)
 			{
 				Assert.Null(shown);
 				shown = name;
@@ -85,7 +86,12 @@ public class MonsterTests
 	public void SequentialPatrolVisitsThePointsInOrderFacingEachLeg()
 	{
 		Build.Player(new Vector2(-8, -8));
-		var m = Monster(Vector2.zero, new[] { Vector2.zero, new Vector2(2, 0), new Vector2(2, 2) }, setup: x => x.DetectionDistance = 3);
+		var m = Monster<Monster>(Vector2.zero, new[] { Vector2.zero, new Vector2(2, 0), new Vector2(2, 2) }, setup: x => x.DetectionDistance = 3, parts: go =>
+		{
+			go.AddComponent<Animator>();
+			go.AddComponent<MonsterAnimationController>();
+			go.transform.Find("Left").name = "NoLeft";     // a monster without a Left facing child
+		});
 
 		Assert.True(EngineStandIn.RunUntil(() => Near(m, new Vector2(2, 0)), 60));
 		Assert.Equal("Right", Facing(m));
