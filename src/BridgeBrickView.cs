@@ -22,9 +22,6 @@ public class BridgeBrickView
             default:
                 break;
         }
-        // Runs for every message, so "immedient" also fires the emerge trigger after the visible
-        // one.
-        brick.anim.SetTrigger(ConstValues.MechanismAnimationName.BRIDGEBRICK_EMERGE);
     }
 
     public void VanishAnim(object msg)

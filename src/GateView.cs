@@ -20,12 +20,15 @@ public class GateView
         {
             gate.keyAnim.state.SetAnimation(0, "idle", true);
         }
-        // Extra door animators are jumped to the end of "doorOpen" (normalized time 1), so an
-        // already open gate shows fully open on load with no opening motion.
+        // Extra door animators of an open gate are jumped to the end of "doorOpen" (normalized
+        // time 1), so an already open gate shows fully open on load with no opening motion.
         for (int i = 0; i < gate.anims.Length; i++)
         {
             gate.anims[i].SetBool(ConstValues.MechanismAnimationName.IS_OPEN, gate.isOpen);
-            gate.anims[i].Play("doorOpen", 0, 1);
+            if (gate.isOpen)
+            {
+                gate.anims[i].Play("doorOpen", 0, 1);
+            }
         }
     }
     /// <summary>

@@ -156,6 +156,10 @@ public class TriggerDurationState : FiniteState
     {
         self.inEvt -= Enter;
         self.outEvt -= Leave;
+        if (timerCor != null)
+        {
+            self.StopCoroutine(timerCor);
+        }
     }
     private void Enter()
     {
@@ -163,7 +167,7 @@ public class TriggerDurationState : FiniteState
         // extend it.
         if (!self.IsTriggerOn)
         {
-            self.StartCoroutine(TimerCoroutine());
+            timerCor = self.StartCoroutine(TimerCoroutine());
         }
     }
     IEnumerator TimerCoroutine()

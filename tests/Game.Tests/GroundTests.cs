@@ -59,6 +59,8 @@ public class GroundTests
 		var box = Mech.Box(new Vector2(3f, 2.5f));
 		Mech.Area<Chasm>("Chasm", new Vector2(3f, 1.25f), new Vector2(4f, 6f));
 		BridgeBrick under = Brick(new Vector2(3f, 0f), false), underBox = Brick(new Vector2(3f, 2.5f), true);
+		new BridgeBrickView(underBox).EmergeAnim("immedient");  // shown at once, not risen again
+		Assert.False(underBox.anim.GetBool("toEmerge"));
 		under.Emerge();
 		EngineStandIn.RunFrames(5);
 		Assert.True(under.anim.GetBool("toEmerge"));

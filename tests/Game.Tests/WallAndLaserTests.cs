@@ -118,6 +118,7 @@ public class WallAndLaserTests
 		go.SetActive(true);
 		EngineStandIn.RunFrames(1);
 		Assert.True(door.activeSelf);
+		Assert.NotEqual("doorOpen", EngineStandIn.AnimatorState(leaf));   // a closed gate's leaf is not shown open
 		Assert.True(src.clip == idle && src.loop && src.isPlaying);
 
 		gate.StartUp();
