@@ -48,7 +48,7 @@ public class CameraNormalState : CameraState
         {
             // Moves a fraction of the gap equal to deltaTime times moveSpeed each frame. At 60 fps
             // with speed 3, about 5% of the remaining distance is covered per frame.
-            camera.transform.position = Vector3.Slerp(camera.transform.position, position, Time.deltaTime * camera.moveSpeed);//使用插值运算，使得镜头平滑过渡至player
+            camera.transform.position = Vector3.Lerp(camera.transform.position, position, Time.deltaTime * camera.moveSpeed);//使用插值运算，使得镜头平滑过渡至player
         }
         camera.CorrectionPos();
 

@@ -30,7 +30,7 @@ public class CameraStageState : CameraState
         pos.y = player.position.y + camera.stageOffset.y;
 
         // 采用Lerp运算移动镜头到新视野位置
-        if (Mathf.Abs(pos.x - camera.transform.position.x) > 0.01f)
+        if (Vector3.Distance(pos, camera.transform.position) > 0.01f)
         camera.transform.position = Vector3.Lerp(camera.transform.position, pos, Time.deltaTime * camera.moveSpeed);
     }
 }

@@ -94,7 +94,6 @@ public class CodeMiniGame : MonoBehaviour {
         // the point images.
         GetComponent<Canvas>().worldCamera = Camera.main;
 
-        Immersion.Inputs.DisableInput();
         GameManager.Instance.Player.MoveEnd();
 
         // Start runs only once, so the exit listener is added a single time even when the panel is
@@ -110,8 +109,9 @@ public class CodeMiniGame : MonoBehaviour {
         // The game is frozen while the panel is open, so every timed wait here has to use
         // realtime.
         Time.timeScale = 0;
-        // Camera and player are locked on every enable, not only the first, because the panel is
-        // reopened with SetActive.
+        // Input, camera and player are locked on every enable, not only the first, because the
+        // panel is reopened with SetActive.
+        Immersion.Inputs.DisableInput();
         GameManager.Instance.MainCamera.currentMode = CameraControl.CameraMoveMode.Freeze;
         GameManager.Instance.Player.MoveEnd();
         GameManager.Instance.MainCamera.MiniGameMode();

@@ -14,8 +14,8 @@ public class FacebookCrab : Base
     private void Start()
     {
         bool isRateComlete = false;
-        // The key includes the instance ID, so each crab keeps its own completion flag.
-        GameManager.Instance.archive.Load("isRateCompleted"+ GetInstanceID(), ref isRateComlete);
+        // The key includes the object name, so the flag saved on a visit hides this crab in later runs.
+        GameManager.Instance.archive.Load("isRateCompleted"+ name, ref isRateComlete);
         if (isRateComlete)
         {
             gameObject.SetActive(false);
@@ -41,12 +41,14 @@ public class FacebookCrab : Base
                 anim.state.SetAnimation(0, "idle2", false).Complete += delegate (Spine.AnimationState a, int b, int c)
                 {
                     Application.OpenURL(facebookUrl);
+                    GameManager.Instance.archive.Save("isRateCompleted"+ name, true);
                     gameObject.SetActive(false);
                 };
             }
             else
             {
                 Application.OpenURL(facebookUrl);
+                GameManager.Instance.archive.Save("isRateCompleted"+ name, true);
                 gameObject.SetActive(false);
             }
         }

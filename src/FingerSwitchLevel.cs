@@ -12,13 +12,17 @@ public class FingerSwitchLevel : MonoBehaviour {
 
 	void Start()
 	{
-        // The first instance registers itself and survives scene loads. Later copies are not
-        // registered and are destroyed with their own scene.
+        // The first instance registers itself and survives scene loads. Later copies are
+        // destroyed at once, so a switch is not handled twice.
         if (GameManager.Instance.fingerSwitch == null)
 		{
 			DontDestroyOnLoad(gameObject);
             GameManager.Instance.fingerSwitch = gameObject;
         }
+		else
+		{
+			Destroy(gameObject);
+		}
 	}
 
 	void Update()
@@ -51,6 +55,7 @@ public class FingerSwitchLevel : MonoBehaviour {
 						} else {
 							SceneManager.LoadScene (SceneManager.GetActiveScene ().buildIndex - 1);
 						}
+						isLevelSelectScene = false;
 					}
 				}
 				//End - Start > 0 <=> 向右 <=> 下一关卡
@@ -61,6 +66,7 @@ public class FingerSwitchLevel : MonoBehaviour {
 						} else {
 							SceneManager.LoadScene (SceneManager.GetActiveScene ().buildIndex + 1);
 						}
+						isLevelSelectScene = false;
 					}
 				}
 			}
@@ -81,6 +87,7 @@ public class FingerSwitchLevel : MonoBehaviour {
 			{
 				SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex + 1);
 			}
+			isLevelSelectScene = false;
 		}
 
 		if (Input.GetKeyDown(KeyCode.Minus))
@@ -93,6 +100,7 @@ public class FingerSwitchLevel : MonoBehaviour {
 			{
 				SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex - 1);
 			}
+			isLevelSelectScene = false;
 		}
 
 		if (Input.touchCount == 5 && Input.GetTouch (4).phase == TouchPhase.Began)
@@ -103,6 +111,7 @@ public class FingerSwitchLevel : MonoBehaviour {
 			// canvas.
 			Immersion.Components.WaitToDo(this, () => { lvlSelect = GameObject.Find("Canvas_LevelSelect"); }, 1);
         }
+        // Switching away from the level select with a swipe or a key removes its canvas.
         if (!isLevelSelectScene && lvlSelect)
         {
             Destroy(lvlSelect);

@@ -27,8 +27,8 @@ public class LevelManager : MonoBehaviour {
 				}
 			}
 		} else {
-			// The instance id changes between runs, so this key differs from run to run.
-			string timelineName = "timeline" + GetInstanceID ();
+			// Keyed by the object name like the flag above, so the key is the same in every run.
+			string timelineName = "timeline" + name;
 			bool isSaveTimeline = false;
 			GameManager.Instance.archive.Load (timelineName, ref isSaveTimeline); 
 			if (isSaveTimeline) {

@@ -27,11 +27,11 @@ public class UIArrowSwitchLevel : MonoBehaviour
         sceneIndex = SceneManager.GetActiveScene().buildIndex;
         btnPreLvl.onClick.AddListener(() =>
         {
-            // Index 1 or below wraps to count-2, and count-1 or above goes to 1, so the first and
-            // last build entries are skipped going back.
+            // Below 1 wraps to count-2, and count-1 or above goes to 1, so the first and last build
+            // entries are skipped going back.
             int sIndex =  sceneIndex;
             sIndex--;
-            if (sIndex <= 1)
+            if (sIndex < 1)
             {
                 sIndex = SceneManager.sceneCountInBuildSettings-2;
             }

@@ -180,8 +180,13 @@ public class CameraTests
 		control.stageOffset = new Vector2(2f, 1f);
 		control.ChangeState(CameraControl.CameraEffectMode.Stage);
 		Assert.Equal(new Vector3(2f, 1f, -10f), control.transform.position);
-		GameObject.FindWithTag("Player").transform.position = new Vector3(4f, 0f, 0f);
+		var player = GameObject.FindWithTag("Player").transform;
+		player.position = new Vector3(4f, 0f, 0f);
 		Assert.True(EngineStandIn.RunUntil(() => Mathf.Abs(control.transform.position.x - 6f) < 0.02f, 400));
+		EngineStandIn.RunFrames(50);
+		player.position = new Vector3(4f, 3f, 0f);       // straight up
+		Assert.True(EngineStandIn.RunUntil(() => Mathf.Abs(control.transform.position.y - 4f) < 0.02f, 400));
+		player.position = new Vector3(4f, 0f, 0f);
 		Assert.Equal(CameraControl.CameraEffectMode.Stage, control.curEffectMode);
 		control.ChangeToNormalState();                    // the stage's freeze does not hold the follow
 		Assert.True(EngineStandIn.RunUntil(() => (Vector2)control.transform.position == new Vector2(4f, 0f), 400));
@@ -394,6 +399,9 @@ public class CameraTests
 		Assert.False(code.gameObject.activeSelf);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(InputOn());
+		code.gameObject.SetActive(true);                  // reopened: input off again
+		Assert.False(InputOn());
+		code.Get<Button>("btnExit").onClick.Invoke();
 		Assert.Equal(CameraControl.CameraEffectMode.Normal, control.curEffectMode);
 
 		var player = GameObject.FindWithTag("Player").transform;

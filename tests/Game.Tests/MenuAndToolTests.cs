@@ -298,7 +298,8 @@ public class MenuAndToolTests
 		Assert.Equal("Level3", title.text);
 		prev.onClick.Invoke();
 		prev.onClick.Invoke();
-		prev.onClick.Invoke();                            // before the first level comes the last one stepped to
+		prev.onClick.Invoke();
+		prev.onClick.Invoke();                            // before index 1 comes the last one stepped to
 		EngineStandIn.RunFrames(20);
 		Assert.Equal("Level3", title.text);
 		Assert.True(go);
@@ -342,6 +343,13 @@ public class MenuAndToolTests
 		EngineStandIn.RunFrames(10);                      // held: one load
 		Assert.Equal(new[] { "LevelsShowTime", "Launch", "Level1", "LevelsShowTime" }, EngineStandIn.LoadedScenes);
 		Assert.True(finger);
+		var picker = new GameObject("Canvas_LevelSelect");   // kept across loads as the picker keeps itself
+		UnityEngine.Object.DontDestroyOnLoad(picker);
+		for (int i = 0; i < 5; i++) EngineStandIn.Touch(i, Vector2.zero, TouchPhase.Ended);
+		EngineStandIn.RunFrames(50);
+		EngineStandIn.PressKey(KeyCode.Equals);          // switching away removes it
+		EngineStandIn.RunFrames(1);
+		Assert.False(picker);
 		Host.NoExceptions();
 	}
 
