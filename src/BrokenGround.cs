@@ -47,6 +47,7 @@ public class BrokenGround : Field, IRelive
     //破碎
     public void BreakDown()
     {
+        isBreaking = true;
         anim.Play("break");
         Components.WaitToDo(this, DropThing, dropTime);
     }

@@ -106,10 +106,14 @@ public class Field : Base, IMementoAction
     {
         for (int i = 0; i < nearList.Count; i++)
         {
-            // Destroyed or inactive objects are dropped without InitOut, so subclass counters such
-            // as Land are not taken back for them.
+            // Destroyed or inactive objects are dropped, and InitOut runs for those counted inside,
+            // so subclass counters such as Land are taken back for them.
             if (nearList[i] == null || !nearList[i].gameObject.activeSelf)
             {
+                if (insideList.Remove(nearList[i]))
+                {
+                    InitOut(nearList[i]);
+                }
                 nearList.RemoveAt(i);
                 // Step back after RemoveAt so the next element is not skipped.
                 i--;

@@ -35,7 +35,7 @@ public class FloatIsle : Base, IEffect
             {
                 // Moves by the per-frame offset, so riders follow without being parented to the
                 // island.
-                aboveObjects[i].transform.Translate((Vector3)moveUnit.offset);
+                aboveObjects[i].transform.Translate((Vector3)moveUnit.offset, Space.World);
             }
         }
     }

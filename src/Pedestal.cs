@@ -97,6 +97,7 @@ public class Pedestal : MoveUnit, IMementoAction, IRelive
     {
         if (!isMoving)
         {
+            isMoving = true;
             // With no live tween a fresh leg is built toward curIndex; otherwise a paused tween
             // either resumes or is rebuilt from the current position.
             if (curMove == null || !curMove.IsActive())
@@ -234,6 +235,7 @@ public class Pedestal : MoveUnit, IMementoAction, IRelive
         int[] resultIndex = new int[0];
         List<int> tmp = new List<int>();
         float tmpPath = 0;
+        Vector2 last = mainTransform.position;
         // Walks forward from curIndex, wrapping at length, collecting indexes up to the nearest
         // point; the cap of 50 bounds the loop.
         for (int i = curIndex; i < 50; i++)
@@ -246,17 +248,18 @@ public class Pedestal : MoveUnit, IMementoAction, IRelive
             {
                 break;
             }
-            // The summed cost uses each point's distance from the platform, not the distance
-            // between consecutive points.
-            tmpPath += Vector2.Distance(points[i], transform.position);
+            // The summed cost is the length of the route: from the platform, then point to point.
+            tmpPath += Vector2.Distance(points[i], last);
+            last = points[i];
             tmp.Add(i);
         }
-        tmpPath += Vector2.Distance(path.GetChild(nearestIndex).position, transform.position);
+        tmpPath += Vector2.Distance(path.GetChild(nearestIndex).position, last);
         tmp.Add(nearestIndex);
         dis = tmpPath;
         resultIndex = tmp.ToArray();
         tmp.Clear();
         tmpPath = 0;
+        last = mainTransform.position;
         int tmpIndex;
         // Walking backward starts one before curIndex, wrapping from 0 to the last child; this
         // also overwrites curIndex.
@@ -279,9 +282,10 @@ public class Pedestal : MoveUnit, IMementoAction, IRelive
                 break;
             }
             tmp.Add(i);
-            tmpPath += Vector2.Distance(points[i], transform.position);
+            tmpPath += Vector2.Distance(points[i], last);
+            last = points[i];
         }
-        tmpPath += Vector2.Distance(path.GetChild(nearestIndex).position, transform.position);
+        tmpPath += Vector2.Distance(path.GetChild(nearestIndex).position, last);
         tmp.Add(nearestIndex);
         // The backward route is kept only when its cost is strictly lower; ties keep the forward
         // route.
@@ -369,6 +373,7 @@ public class Pedestal : MoveUnit, IMementoAction, IRelive
                         // Non-looping travel ends here and fires the completion event once per
                         // pass.
                         curIndex = 0;//这样做的目的是支持中途改变运动类型(isLoop)
+                        isMoving = false;
                         moveCompleteEvt.Invoke();
                     }
                 }
@@ -407,8 +412,7 @@ public class Pedestal : MoveUnit, IMementoAction, IRelive
                     {
                         if (isInverseMoveEnabled)
                         {
-                            // At index -1 a ping-pong path returns to index 0 and goes forward; a
-                            // non-looping path just stops.
+                            // At index -1 a ping-pong path returns to index 0 and goes forward.
                             curIndex++;
                             ForwardMoveComplete();
                         }
@@ -419,6 +423,14 @@ public class Pedestal : MoveUnit, IMementoAction, IRelive
                             curIndex = path.childCount - 1;
                             BackwardMoveComplete();
                         }
+                    }
+                    else
+                    {
+                        // A non-looping path stops at its first waypoint and fires the completion
+                        // event, as the forward end does.
+                        curIndex = 0;
+                        isMoving = false;
+                        moveCompleteEvt.Invoke();
                     }
                 }
                 else

@@ -127,7 +127,7 @@ public class Spiral : MoveUnit, IRelive
 
             // Keeps the moved object's own z, so only x and y follow the orbit.
             mainTransform.position = new Vector3(Mathf.Cos(angle * Mathf.Deg2Rad) * radius + center.position.x,
-                Mathf.Sin(angle * Mathf.Deg2Rad) * radius + center.position.y, transform.position.z);
+                Mathf.Sin(angle * Mathf.Deg2Rad) * radius + center.position.y, mainTransform.position.z);
         }
     }
 

@@ -153,6 +153,7 @@ public class GroundTests
 	{
 		var player = Mech.Level(new Vector2(0.8f, 0f));
 		var box = Mech.Box(new Vector2(-0.6f, 0f));
+		box.transform.rotation = Quaternion.Euler(0f, 180f, 0f);   // facing left
 		Mech.Area<Chasm>("Chasm", new Vector2(4f, 0f), new Vector2(14f, 8f));
 		var path = new GameObject("Path");
 		Build.Child(path, "Start");

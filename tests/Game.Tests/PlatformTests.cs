@@ -95,6 +95,20 @@ public class PlatformTests
 		Near(Vector2.zero, isle.position, 1e-4f);
 		Assert.True(EngineStandIn.RunUntil(() => isle.position.x > 1f, 60));
 		Assert.Equal(0f, isle.position.y);
+		var blockers = pedestal.Get<System.Collections.Generic.List<GameObject>>("blockList");
+		blockers.Add(isle.gameObject);
+		EngineStandIn.RunFrames(1);
+		var held = isle.position;
+		EngineStandIn.RunFrames(10);
+		Near(held, isle.position, 1e-4f);
+		blockers.Clear();
+		pedestal.isLoop = pedestal.isInverseMoveEnabled = true;
+		Assert.True(EngineStandIn.RunUntil(() => pedestal.Get<bool>("isOnInversePath"), 200));
+		pedestal.SetLoop(false);
+		Assert.True(EngineStandIn.RunUntil(() => completed == 2, 300));
+		Near(Vector2.zero, isle.position, 1e-4f);
+		pedestal.StartMove();
+		EngineStandIn.RunFrames(5);
 		Host.NoExceptions();
 	}
 
