@@ -60,10 +60,10 @@ public class AStarNavigation : MonoBehaviour
     {
         if (canReach && ways.Count > 0)
         {
-            // Moves 1 unit per second toward the top of the stack, then snaps and pops once within
-            // 0.01.
+            // Moves 1 unit per second toward the top of the stack, never past it, then snaps and pops
+            // once within 0.01.
             moveDir = (ways.Peek() - player.transform.position).normalized;
-            player.transform.Translate(moveDir * Time.deltaTime);
+            player.transform.Translate(moveDir * Mathf.Min(Time.deltaTime, Vector3.Distance(ways.Peek(), player.transform.position)));
             if (Vector3.Distance(ways.Peek(), player.transform.position) < 0.01f)
             {
                 player.transform.position = ways.Peek();

@@ -226,13 +226,13 @@ public class Monster : ActiveObject
 
 
     /// <summary>
-    /// Picks a random patrol point different from the current target; with a single patrol point
-    /// the loop below never ends.
+    /// Picks a random patrol point different from the current target; when no point differs, the
+    /// target stays.
     /// </summary>
     public void UpdatePathMoveTargetPoint()
     {
         Vector3 tempTarget = PatrolPathTemp[UnityEngine.Random.Range(0, PatrolPathTemp.Length)];
-        while (m_FindPath.TargetPoint == tempTarget)
+        while (m_FindPath.TargetPoint == tempTarget && Array.Exists(PatrolPathTemp, p => p != m_FindPath.TargetPoint))
         {
             tempTarget = PatrolPathTemp[UnityEngine.Random.Range(0, PatrolPathTemp.Length)];
         }

@@ -49,8 +49,8 @@ public class MonsterStateMachine
         if (m_CurrentState != null)
         {
             m_CurrentState.Exit(m_Target);
-            // The last state is recorded only when a current state existed, so the first
-            // ChangeState leaves nothing to revert to.
+            // The last state is recorded only when a current state existed, so after the first
+            // ChangeState a revert keeps the current state.
             m_LastState = m_CurrentState;
         }
         //将当前状态等于想要改变的状态
@@ -62,6 +62,6 @@ public class MonsterStateMachine
     //回退到上一状态
     public void RevertToPreviousState()
     {
-        ChangeState(m_LastState);
+        ChangeState(m_LastState ?? m_CurrentState);
     }
 }

@@ -20,6 +20,7 @@ public class SkillCaster
     private bool isWaitForNewCast; // 是否正在等待到达新施法时间轴
     private bool isFinish = true; // 是否停止
     private bool isPause = true; // 是否暂停
+    private Coroutine normalUpdate, fixedUpdate, cast; // Begin启动的协程
 
     private List<Skill> skillList = new List<Skill>(); // 存储技能实例
     private List<Skill> skillCastList = new List<Skill>(); // 存储能施放的技能实例
@@ -266,14 +267,14 @@ public class SkillCaster
     /// </summary>
     public void Begin()
     {
-        // Begin starts fresh update loops on each call, so calling it twice polls conditions twice
-        // per frame.
+        // Loops left from an earlier Begin are stopped first, so conditions are polled once per frame.
+        Finish();
         isFinish = false;
         isPause = false;
         isWaitForNewCast = false;
-        caster.StartCoroutine(NormalUpdate());
-        caster.StartCoroutine(FixedUpdate());
-        caster.StartCoroutine(Cast());
+        normalUpdate = caster.StartCoroutine(NormalUpdate());
+        fixedUpdate = caster.StartCoroutine(FixedUpdate());
+        cast = caster.StartCoroutine(Cast());
     }
 
     /// <summary>
@@ -281,8 +282,12 @@ public class SkillCaster
     /// </summary>
     public void Finish()
     {
+        if (isFinish)
+            return;
         isFinish = true;
-        caster.StopCoroutine(Cast());
+        caster.StopCoroutine(normalUpdate);
+        caster.StopCoroutine(fixedUpdate);
+        caster.StopCoroutine(cast);
     }
 
     /// <summary>
@@ -318,8 +323,7 @@ public class SkillCaster
     {
         if (skillConditionDict.ContainsKey(skill))
         {
-            // A condition is dropped only if no skill in skillList still uses it; the removed
-            // skill itself counts when it is in skillList.
+            // A condition is dropped only if no other skill in skillList still uses it.
             for (int i = 0; i < skillConditionDict[skill].Count; i++)
             {
                 int count = 0;
@@ -327,7 +331,7 @@ public class SkillCaster
                 {
                     for (int k = 0; k < skillConditionDict[skillList[j]].Count; k++)
                     {
-                        if (skillConditionDict[skill][i] == skillConditionDict[skillList[j]][k])
+                        if (skillList[j] != skill && skillConditionDict[skill][i] == skillConditionDict[skillList[j]][k])
                         {
                             count++;
                             break;

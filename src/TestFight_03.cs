@@ -93,10 +93,9 @@ public class TestFight_03 : MonoBehaviour {
                             break;
                         }
                     }
+                    // Entries before the first EnemyBall hit are skipped over.
+                    break;
                 }
-                // This break always runs, so only the first entry of hit2D is examined for each
-                // touch.
-                break;
             }
         }
     }

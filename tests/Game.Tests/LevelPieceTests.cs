@@ -316,6 +316,7 @@ public class LevelPieceTests
 	public void TestFight03ATouchOnABallKicksItsForceLightensItAndTheForceEasesBack()
 	{
 		var (joystick, _, _) = TestScene("Balls", new Vector2(0f, -8f));
+		new GameObject("Glass").AddComponent<BoxCollider2D>().isTrigger = true; // hit first, in front of the ball
 		var ball = Thing("EnemyBall", Vector2.zero);
 		ball.AddComponent<BoxCollider2D>();
 		ball.AddComponent<Rigidbody2D>();

@@ -92,6 +92,7 @@ public class MonsterTests
 			go.AddComponent<MonsterAnimationController>();
 			go.transform.Find("Left").name = "NoLeft";     // a monster without a Left facing child
 		});
+		m.m_StateMachine.RevertToPreviousState();          // nothing to go back to yet: it keeps patrolling
 
 		Assert.True(EngineStandIn.RunUntil(() => Near(m, new Vector2(2, 0)), 60));
 		Assert.Equal("Right", Facing(m));
@@ -117,6 +118,7 @@ public class MonsterTests
 			x.DetectionDistance = 3;
 			x.PatrolMoveSpeed = 10;
 		});
+		var lone = Monster(new Vector2(4, 4), new[] { new Vector2(4, 4) }, setup: x => x.currentPatrolMoveMode = global::Monster.PatrolMoveMode.随机巡逻);
 
 		var visited = new bool[points.Length];
 		var facings = new System.Collections.Generic.HashSet<string>();
@@ -130,6 +132,7 @@ public class MonsterTests
 			Assert.False(p.x > wallBox.min.x && p.x < wallBox.max.x && p.y > wallBox.min.y && p.y < wallBox.max.y, "walked into the wall at " + p);
 		}
 		Assert.All(visited, Assert.True);
+		Assert.True(Near(lone, new Vector2(4, 4)));
 		Assert.Contains("Up", facings);
 		Assert.Contains("Down", facings);
 		Host.NoExceptions();

@@ -124,6 +124,15 @@ public class PlayerSkillTests
 		int casts = Casts().Length;
 		EngineStandIn.RunFrames(100);
 		Assert.Equal(casts + 1, Casts().Length);
+		// Finish stops the condition polling; each Begin after it polls once a frame.
+		skills.Finish();
+		int p = polls;
+		EngineStandIn.RunFrames(3);
+		Assert.Equal(p, polls);
+		skills.Begin();
+		skills.Begin();
+		EngineStandIn.RunFrames(3);
+		Assert.Equal(p + 3, polls);
 		Host.NoExceptions();
 	}
 

@@ -292,7 +292,8 @@ public class TrapAndMinionTests
 		var capsule = GameObject.Find("Capsule").transform;
 		Assert.True(Vector3.Distance(new Vector3(0f, 1f, 0f), capsule.position) <= 0.02f);
 
-		// At one unit a second it goes cell to cell, over open cells only, to the goal.
+		// At one unit a second it goes cell to cell, over open cells only, to the goal, also in long frames.
+		Time.timeScale = 3f;
 		Assert.True(EngineStandIn.RunUntil(() =>
 		{
 			var p = capsule.position;
