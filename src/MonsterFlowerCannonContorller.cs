@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Boss cannon: picks a random muzzle and a bullet kind, and allows at most one Model_01 bullet per
-/// attack.
+/// attack when another kind is set.
 /// </summary>
 public class MonsterFlowerCannonContorller : MonoBehaviour
 {
@@ -73,8 +73,8 @@ public class MonsterFlowerCannonContorller : MonoBehaviour
         }
         else
         {
-            // With only one bullet kind this loop never ends.
-            while (bulletKindsRandom == m_MonsterFlower.hasShootSpecialBullet)
+            // With only one bullet kind there is no other to pick, so that kind is fired again.
+            while (bulletKindsRandom == m_MonsterFlower.hasShootSpecialBullet && m_MonsterFlower.currentFlowerShootSkillSetting.BulletKinds.Length > 1)
             {
                 bulletKindsRandom = UnityEngine.Random.Range(0, m_MonsterFlower.currentFlowerShootSkillSetting.BulletKinds.Length);
             }

@@ -68,12 +68,9 @@ public class MonsterSkillBuildBodyState : MonsterState
 	public override void Execute(Base activeObject)
 	{
 		base.Execute(activeObject);
-		// Bodies are destroyed only when the full duration has passed; leaving the state by
-		// another path skips ResetBody.
+		// Once the full duration has passed the state is left; Exit destroys the bodies.
 		if (this.timeDelta > this.m_Target.currentBuildBodySkillSetting.duration)
 		{
-			this.timeDelta = 0f;
-			this.ResetBody();
 			this.m_Target.m_FightState.m_MonsterFightStateMachine.RevertToPreviousState();
 		}
 		else
@@ -85,6 +82,8 @@ public class MonsterSkillBuildBodyState : MonsterState
 	public override void Exit(Base activeObject)
 	{
 		base.Exit(activeObject);
+		this.timeDelta = 0f;
+		this.ResetBody();
 		this.m_Target.MoveSpeed = this.originMoveSpeed;
 		this.m_Target.DetectionDistance = this.originDetectionDistance;
 		this.m_Target.DetectionDistanceInFollow = this.originDetectionDistanceInFollow;

@@ -27,6 +27,8 @@ public class MonsterSkillCrashState : MonsterState
 
 	private Coroutine coroutine;
 
+	private Coroutine preparCoroutine;
+
 	public MonsterSkillCrashState()
 	{
 	}
@@ -34,9 +36,8 @@ public class MonsterSkillCrashState : MonsterState
 	public override void Enter(Base activeObject)
 	{
 		base.Enter(activeObject);
-		// The starting coroutine is not stored, so Exit cannot stop it while it is still waiting
-		// for CanRush.
-		activeObject.StartCoroutine(this.PreparRush(activeObject));
+		// The waiting coroutine is stored, so Exit can stop it before it starts the rush.
+		this.preparCoroutine = activeObject.StartCoroutine(this.PreparRush(activeObject));
 	}
 
 	private IEnumerator PreparRush(Base activeObject)
@@ -60,6 +61,10 @@ public class MonsterSkillCrashState : MonsterState
 		if (this.coroutine != null)
 		{
 			activeObject.StopCoroutine(this.coroutine);
+		}
+		if (this.preparCoroutine != null)
+		{
+			activeObject.StopCoroutine(this.preparCoroutine);
 		}
 		this.hittedList.Clear();
 		this.m_Target.mac.MonsterAttackAnimation(ConstValues.MonsterAnimationName.AnimationParameterName.BoolIsFinishRush, true);

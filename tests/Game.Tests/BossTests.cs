@@ -119,6 +119,12 @@ public class BossTests
 		Assert.True(EngineStandIn.RunUntil(() => Skill(boss) == boss.m_FightState.m_MonsterSkillCrashState, 30));
 		EngineStandIn.RunFrames(5);
 		Assert.Equal(Vector3.zero, boss.transform.position);
+		// Left before the clip allows the rush, the state takes its wait along: a late clip event moves nothing.
+		boss.m_FightState.m_MonsterFightStateMachine.ChangeState(boss.m_FightState.m_MonsterSkillFACState);
+		boss.mac.AnimationBindEvent_PreparedRush();
+		EngineStandIn.RunFrames(2);
+		Assert.Equal(Vector3.zero, boss.transform.position);
+		Assert.True(EngineStandIn.RunUntil(() => Skill(boss) == boss.m_FightState.m_MonsterSkillCrashState, 30));
 
 		boss.mac.AnimationBindEvent_PreparedRush();
 		Assert.True(EngineStandIn.RunUntil(() => player.currentActiveState == Base.ActiveState.Death, 60));
@@ -317,6 +323,17 @@ public class BossTests
 		Assert.False(bodies[0]);
 		Assert.False(bodies[1]);
 		Assert.True(boss.GetComponent<BoxCollider2D>().enabled);
+
+		// Left early, the skill takes its bodies along and its next use lasts its whole duration.
+		var fsm = fight.m_MonsterFightStateMachine;
+		fsm.ChangeState(fight.m_MonsterSkillBuildBodyState);
+		EngineStandIn.RunFrames(60);
+		fsm.ChangeState(fight.m_MonsterSkillLaserAttackState);
+		EngineStandIn.RunFrames(1);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<MonsterBuildBodyContorller>());
+		fsm.ChangeState(fight.m_MonsterSkillBuildBodyState);
+		EngineStandIn.RunFrames(140);
+		Assert.Same(fight.m_MonsterSkillBuildBodyState, Skill(boss));
 		Host.NoExceptions();
 	}
 

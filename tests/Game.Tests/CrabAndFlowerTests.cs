@@ -287,6 +287,14 @@ public class CrabAndFlowerTests
 		var seed = Object.FindObjectsOfType<MonsterFlowerBulletModel_01>().Single();
 		var burst = Object.FindObjectsOfType<MonsterFlowerBulletModel_02>().Single();
 		Assert.Equal(0, flower.hasShootSpecialBullet);
+		// With the seed as the only kind, a second cannon lobs another seed rather than looking forever for another kind.
+		var kinds = flower.currentFlowerShootSkillSetting.BulletKinds;
+		flower.currentFlowerShootSkillSetting.BulletKinds = new[] { kinds[0] };
+		GameObject again = null;
+		Assert.True(System.Threading.Tasks.Task.Run(() => again = flower.m_MonsterFlowerFightState.cannons[1].ShootBullet(1)).Wait(5000));
+		Assert.NotNull(again.GetComponent<MonsterFlowerBulletModel_01>());
+		Object.Destroy(again);
+		flower.currentFlowerShootSkillSetting.BulletKinds = kinds;
 
 		// The burst lands and, ShootDelay later, its Canon fires a pooled pellet that flies along the Canon's right (up).
 		Assert.True(EngineStandIn.RunUntil(() => Object.FindObjectOfType<Bullet>() != null, 40));
