@@ -109,7 +109,9 @@ public class Base : MonoBehaviour
     /// </summary>
     public virtual void Attack(Base target, float value)
     {
-        if (Hp < 0)
+        // Hp never goes below 0, so a character at 0 is dead; a thing without a FullHp (a pushed
+        // block) has no health to lose.
+        if (Hp <= 0 && FullHp > 0)
         {
             return;
         }
@@ -121,7 +123,7 @@ public class Base : MonoBehaviour
     }
     public virtual void Move(Vector2 move)
     {
-        if (Hp < 0)
+        if (Hp <= 0 && FullHp > 0)
         {
             return;
         }
@@ -129,7 +131,7 @@ public class Base : MonoBehaviour
     }
     public virtual void Move(params object[] objs)
     {
-        if (Hp < 0 && currentActiveState != ActiveState.CanNotMove)
+        if ((Hp <= 0 && FullHp > 0) || currentActiveState == ActiveState.CanNotMove)
         {
             return;
         }

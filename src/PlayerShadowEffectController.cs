@@ -16,6 +16,8 @@ public class PlayerShadowEffectController : MonoBehaviour
 
     public float shadowDelayTime = 0.5f;
     private string shadowState = "ShadowState";
+    // The pending delayed second-stage idle, started once and stopped through this handle.
+    private Coroutine changePosition;
     private void Start()
     {
         shadowAnim = GetComponent<Animator>();
@@ -44,13 +46,13 @@ public class PlayerShadowEffectController : MonoBehaviour
                 }
                 else
                 {
-                    StopCoroutine("ChangePosition");
+                    if (changePosition != null) { StopCoroutine(changePosition); changePosition = null; }
                     AnimationChange(1, "characterShadowIdle");
                 }
                 break;
 
             case Base.ActiveState.Move:
-                StopCoroutine("ChangePosition");
+                if (changePosition != null) { StopCoroutine(changePosition); changePosition = null; }
                 AnimationChange(3, "characterShadowMove");
                 break;
 
@@ -62,17 +64,23 @@ public class PlayerShadowEffectController : MonoBehaviour
                 }
                 else
                 {
-                    StopCoroutine("ChangePosition");
+                    if (changePosition != null) { StopCoroutine(changePosition); changePosition = null; }
                     AnimationChange(1, "characterShadowIdle");
                 }
                 break;
             case Base.ActiveState.Death:
-                StopCoroutine("ChangePosition");
+                if (changePosition != null) { StopCoroutine(changePosition); changePosition = null; }
                 shadowAnim.Play("Empty");
                 break;
             default:
                 break;
         }
+    }
+
+    private void OnDisable()
+    {
+        // Hiding the shadow stops its coroutines, so the delayed idle can start again once shown.
+        changePosition = null;
     }
 
     private void AnimationChange(int state, string name)
@@ -83,7 +91,8 @@ public class PlayerShadowEffectController : MonoBehaviour
         {
             if (state == 2)
             {
-                StartCoroutine(ChangePosition(shadowDelayTime, state));
+                if (changePosition == null)
+                    changePosition = StartCoroutine(ChangePosition(shadowDelayTime, state));
             }
             else
             {
@@ -98,6 +107,7 @@ public class PlayerShadowEffectController : MonoBehaviour
     private IEnumerator ChangePosition(float time, int state)
     {
         yield return new WaitForSeconds(time);
+        changePosition = null;
         // The delay may outlive the idle. The change applies only if the player is still idle or
         // finishing a move.
         if (player.currentActiveState == Base.ActiveState.Idle || player.currentActiveState == Base.ActiveState.MoveEnd) 

@@ -126,9 +126,9 @@ public class PlayerSlipMoveEightDirState : FiniteState
     {
         if (isFromStaicToDynamic && self.m_StateEffect.Ice <= 0)
         {
-            isFromStaicToDynamic = false;
             self.velocity = inputDir * self.minSpeed;
         }
+        isFromStaicToDynamic = false;
 
         // Example: velocity 0, target 10, friction 50 and fixed step 0.02 give at most 1 unit/s of
         // change per step, reaching full speed in 10 steps.

@@ -101,12 +101,12 @@ public class PlayerTransportState : FiniteState
             self.anim.SetTrigger("toExitPortal");
             self.shadowAnim.gameObject.SetActive(true);
 
-            // Arriving on a fall spot kills the player, unless the player is already dead.
+            // Arriving on a fall spot kills the player; a player who died on the way stays dead.
             if (self.ScanFallDeath() && self.currentActiveState != Base.ActiveState.Death)
             {
                 self.ChangeState(PlayerController.State.Death);
             }
-            else
+            else if (self.currentActiveState != Base.ActiveState.Death)
             {
                 self.ChangeState(PlayerController.State.Idle);
             }

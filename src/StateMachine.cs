@@ -34,9 +34,10 @@ public class StateMachine
 
 	public void Back()
 	{
-		if (state.isBackEnable) {
+		// The first state has only the null pushed before it to go back to, so it stays.
+		if (state.isBackEnable && pushdown.Peek () != null) {
 			state.Exit ();
-			// Back does not call Init on the restored state and throws if the stack is empty.
+			// Back does not call Init on the restored state.
 			state = pushdown.Pop ();
 			Debug.Log(state);
 		} else {

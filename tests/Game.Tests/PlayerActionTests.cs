@@ -54,6 +54,10 @@ public class PlayerActionTests
 		EngineStandIn.PressKey(KeyCode.W);                    // nor does the dodge key break the death
 		Assert.Equal(Vector2.zero, Immersion.Inputs.GetDirection());
 		EngineStandIn.ReleaseKey(KeyCode.RightArrow);
+		var wall = new GameObject("Wall").AddComponent<WallControl>().Set("hp", 1f);
+		player.Attack(wall, 1f);                              // the dead neither hit nor move
+		player.Move(Vector2.right);
+		Assert.Equal((1f, Base.ActiveState.Death), (wall.Hp, player.currentActiveState));
 
 		EngineStandIn.RunFrames(95);
 		Assert.Equal(0, Marks());
@@ -156,6 +160,17 @@ public class PlayerActionTests
 		Assert.NotNull(GameObject.Find("endTransportParticle(Clone)"));
 		EngineStandIn.PressKey(KeyCode.LeftArrow);
 		Assert.Equal(Vector2.left, Immersion.Inputs.GetDirection());
+
+		// Killed during the cruise back: the arrival does not revive the player before the restart.
+		EngineStandIn.ReleaseKey(KeyCode.LeftArrow);
+		exit.transform.position = new Vector3(20f, 0f, 0f);
+		Portal(new Vector2(14f, 0f), exit, 0.5f);
+		EngineStandIn.PressKey(KeyCode.RightArrow);
+		Assert.True(EngineStandIn.RunUntil(() => camera.curEffectMode == CameraControl.CameraEffectMode.Cruise, 200));
+		player.MeetEnemyDeath();
+		EngineStandIn.RunFrames(75);
+		Assert.Equal(Base.ActiveState.Death, player.currentActiveState);
+		Assert.True(EngineStandIn.RunUntil(() => Marks() == 1, 30));
 		Host.NoExceptions();
 	}
 
@@ -322,6 +337,11 @@ public class PlayerActionTests
 		Assert.False(source.isPlaying);
 		clip.Call("SoundChangeBall");
 		Assert.Same(clips["clipChangeBall"], source.clip);
+		var y = player.shadowAnim.transform.position.y;         // the second-stage idle comes once, after its delay
+		player.anim.SetBool(ConstValues.PlayerAnimationName.AnimationParameterName.Bool2StageIdleStart, true);
+		EngineStandIn.RunFrames(40);
+		Assert.Equal(2, player.shadowAnim.GetInteger("ShadowState"));
+		Assert.Equal(y - 0.001f, player.shadowAnim.transform.position.y, 5);
 
 		clip.Call("UseDeath");
 		Assert.Equal(Base.ActiveState.Death, player.currentActiveState);

@@ -83,6 +83,11 @@ public class PlayerHazardTests
 		// Friction 50 - 45 = 5: from 5 units/s the slide takes a second, some 2.5 units (on plain ground 0.25).
 		Assert.InRange(player.transform.position.x - from, 2f, 3f);
 
+		// Setting off on the ice and stepping off it keeps the speed: minSpeed is a first step's.
+		EngineStandIn.PressKey(KeyCode.LeftArrow);
+		Assert.True(EngineStandIn.RunUntil(() => player.m_StateEffect.Ice == 0, 200));
+		EngineStandIn.RunFrames(1);
+		Assert.Equal(5f, player.velocity.magnitude, 3);
 		Walk(player, KeyCode.LeftArrow, p => p.x < 1.5f);
 		Assert.Equal(0, player.m_StateEffect.Ice);
 		Assert.Equal(0f, player.externFriction);
