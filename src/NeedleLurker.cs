@@ -192,7 +192,9 @@ public class NeedleLurker : Mechanism, IEffect ,IRelive
     }
     private void OpenDelay()
     {
-        // After delayTime seconds this runs the same steps as the instant branch of Open.
+        // After delayTime seconds this runs the same steps as the instant branch of Open. A delay
+        // still pending is replaced, so the trap opens and attacks once.
+        Components.StopNotNullCoroutine(this, openDelayCor);
         openDelayCor = Components.WaitToDo(this, () => {
             isOpen = true;
             if (openEvt != null)
@@ -205,6 +207,7 @@ public class NeedleLurker : Mechanism, IEffect ,IRelive
     /// </summary>
     public void OpenOnce()
     {
+        Components.StopNotNullCoroutine(this, openOnceCor);
         openOnceCor = StartCoroutine(OpenOnceCoroutine());
     }
     /// <summary>
@@ -247,7 +250,8 @@ public class NeedleLurker : Mechanism, IEffect ,IRelive
     public void Auto()
     {
         mode = Mode.Automatic;
-        // Calling this again starts a second loop; autoCor keeps only the newest.
+        // Calling this again restarts the loop; the old one is stopped first.
+        Components.StopNotNullCoroutine(this, autoCor);
         autoCor = StartCoroutine(AutoCoroutine());
     }
     IEnumerator AutoCoroutine()
@@ -322,6 +326,7 @@ public class NeedleLurker : Mechanism, IEffect ,IRelive
             {
                 StopCoroutine(autoCor);
             }
+            Components.StopNotNullCoroutine(this, openDelayCor);
             if (isOpen)
             {
                 Close();

@@ -70,6 +70,7 @@ public class NeedleLurkerController : MonoBehaviour, IMementoAction
         else
         {
             isManual = true;
+            isManageMode = true;
         }
         // Traps are only searched for when none were assigned and this controller does not drive
         // others.
@@ -207,6 +208,7 @@ public class NeedleLurkerController : MonoBehaviour, IMementoAction
         // Staggered runs still going are stopped first, so they cannot reopen traps after this
         // close.
         ClearOrderCorList();
+        isOpen = false;
         if (isManageMode)
         {           
             for (int i = (isManual ? 0 : 1); i < ctls.Length; i++)
@@ -236,9 +238,8 @@ public class NeedleLurkerController : MonoBehaviour, IMementoAction
     {
         if (isManageMode)
         {            
-            // The loop always starts at index 1, whether or not the controllers were assigned by
-            // hand.
-            for (int i = 1; i < ctls.Length; i++)
+            // As in OpenAll, assigned controllers start at index 0 and found ones at 1.
+            for (int i = (isManual ? 0 : 1); i < ctls.Length; i++)
             {
                 if (!ctls[i].isOpen)
                 {
@@ -272,7 +273,7 @@ public class NeedleLurkerController : MonoBehaviour, IMementoAction
     {
         if (isManageMode)
         {            
-            for (int i = 1; i < ctls.Length; i++)
+            for (int i = (isManual ? 0 : 1); i < ctls.Length; i++)
             {
                 if (ctls[i].isOpen)
                 {

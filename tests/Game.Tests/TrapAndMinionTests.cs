@@ -107,10 +107,11 @@ public class TrapAndMinionTests
 		EngineStandIn.RunFrames(1);
 		Assert.Equal(6f, player.Hp);
 
-		// Saved while cycling, stopped, restored: it cycles again.
+		// Saved while cycling, started again, stopped, restored: it cycles again.
 		player.transform.position = new Vector3(3f, 0f, 0f);
 		GameManager.Instance.UpdateArchiveObjects();
 		GameManager.Instance.SaveGameJit();
+		trap.StartUp();
 		trap.StopAuto();
 		Assert.False(EngineStandIn.RunUntil(() => trap.isOpen, 60));
 		GameManager.Instance.LoadGameJit();
@@ -121,6 +122,26 @@ public class TrapAndMinionTests
 		player.Restart();
 		Assert.True(EngineStandIn.RunUntil(() => trap.isOpen, 35));
 		Assert.True(EngineStandIn.RunUntil(() => !trap.isOpen, 25));
+
+		// Stopped while its delayed opening is pending, it stays in.
+		trap.delayTime = 0.2f;
+		EngineStandIn.RunFrames(35);
+		trap.StopAuto();
+		Assert.False(EngineStandIn.RunUntil(() => trap.isOpen, 30));
+
+		// Two players step in turn onto a closed single-shot trap that springs 0.2 s after: it hits each once and stays out 0.4 s.
+		var once = Trap(new Vector2(6f, 0f), "Once", 0.4f, 0.6f).Set("isOnceScanAuto", true);
+		once.delayTime = 0.2f;
+		var other = Player(new Vector2(6f, 3f), 9f);
+		float hp = player.Hp;
+		player.transform.position = new Vector3(6f, 0f, 0f);
+		EngineStandIn.RunFrames(3);
+		other.transform.position = new Vector3(6f, 0f, 0f);
+		Assert.True(EngineStandIn.RunUntil(() => once.isOpen, 15));
+		EngineStandIn.RunFrames(18);
+		Assert.True(once.isOpen);
+		Assert.Equal(hp - 1, player.Hp);
+		Assert.Equal(8f, other.Hp);
 		Host.NoExceptions();
 	}
 
@@ -143,6 +164,20 @@ public class TrapAndMinionTests
 		Assert.True(EngineStandIn.RunUntil(() => !first.isOpen, 45));
 		Assert.True(second.isOpen);
 		Assert.True(EngineStandIn.RunUntil(() => !second.isOpen, 11));
+
+		// A controller driving one assigned by hand opens it in order; stopped, it shuts it; opened again, it opens it.
+		var far = Host.Inactive("Far");
+		far.AddComponent<NeedleLurkerController>();
+		var third = Trap(new Vector2(20f, 0f), "Normal", 5f, 5f, far.transform);
+		far.SetActive(true);
+		var head = Host.Inactive("Head").AddComponent<NeedleLurkerController>().Set("ctls", new[] { far.GetComponent<NeedleLurkerController>() })
+			.Set("isAutomatic", true).Set("innerInterval", 0.2f).Set("outerOpenDuration", 1f).Set("outerCloseDuration", 1f);
+		head.gameObject.SetActive(true);
+		Assert.True(EngineStandIn.RunUntil(() => third.isOpen, 3));
+		head.StopAuto();
+		Assert.False(third.isOpen);
+		head.Open();
+		Assert.True(EngineStandIn.RunUntil(() => third.isOpen, 3));
 
 		// A sustained switch: standing on it starts the toggle's open traps, leaving it retrieves its close traps.
 		var trap = Trap(new Vector2(0f, 8f), "Normal", 5f, 5f);
@@ -354,6 +389,16 @@ public class TrapAndMinionTests
 		Assert.True(EngineStandIn.RunUntil(() => trap.isOpen, 30));
 		Assert.True(EngineStandIn.RunUntil(() => !trap.isOpen, 30));
 		Assert.True(EngineStandIn.RunUntil(() => trap.isOpen, 30));
+
+		// Saved and restored while out, it cycles on; stopped while out, it stays in through a revive.
+		GameManager.Instance.UpdateArchiveObjects();
+		GameManager.Instance.SaveGameJit();
+		GameManager.Instance.LoadGameJit();
+		Assert.True(EngineStandIn.RunUntil(() => !trap.isOpen, 60));
+		Assert.True(EngineStandIn.RunUntil(() => trap.isOpen, 30));
+		group.GetComponent<NeedleLurkerController>().StopAuto();
+		player.Restart();
+		Assert.False(EngineStandIn.RunUntil(() => trap.isOpen, 30));
 		Host.NoExceptions();
 	}
 }
