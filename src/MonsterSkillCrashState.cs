@@ -128,8 +128,8 @@ public class MonsterSkillCrashState : MonsterState
 			timer += Time.deltaTime;
 			yield return null;
 		}
-		// Only returns to the skill chooser if Hp is not negative.
-		if (this.m_Target.Hp >= 0f)
+		// Only returns to the skill chooser if the boss is still alive (Hp never goes below 0).
+		if (this.m_Target.Hp > 0f)
 		{
 			this.m_Target.m_FightState.m_MonsterFightStateMachine.ChangeState(this.m_Target.m_FightState.m_MonsterSkillFACState);
 		}

@@ -158,6 +158,14 @@ public class BossTests
 		Assert.Same(boss.m_FightState.m_MonsterSkillCrashState, Skill(boss));
 		Assert.True(EngineStandIn.RunUntil(() => Skill(boss) == boss.m_FightState.m_MonsterSkillFACState, 10));
 		Assert.NotEqual(Base.ActiveState.Death, player.currentActiveState);
+		// Killed while stunned by a second rush into the wall, the boss does not go back to choosing skills.
+		Assert.True(EngineStandIn.RunUntil(() => Skill(boss) == boss.m_FightState.m_MonsterSkillCrashState, 30));
+		player.transform.position = new Vector3(12, 0, 0);
+		boss.mac.AnimationBindEvent_PreparedRush();
+		EngineStandIn.RunFrames(5);
+		boss.TakeDamage(player, 100);
+		EngineStandIn.RunFrames(40);
+		Assert.Same(boss.m_FightState.m_MonsterSkillCrashState, Skill(boss));
 		Host.NoExceptions();
 	}
 
