@@ -61,6 +61,7 @@ public class ItemBoxStateFlying : FiniteState
                 if (Mathf.Abs(self.m_Rigidbody.velocity.y) <= 11.0f && self.m_StateEffect.Fall > 0 && self.m_StateEffect.Land <= 0)
                 {
                     self.ChangeState(ItemBox.State.Death);
+                    yield break;
                 }
             }
             //速度小于1的时候停止移动

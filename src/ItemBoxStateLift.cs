@@ -96,6 +96,7 @@ public class ItemBoxStateLift : FiniteState
     private void PlayerRelive()
     {
         self.ChangeState(ItemBox.State.Idle);
+        Physics2D.IgnoreCollision(player.m_Collider, self.m_Collider, false);
 
     }
 

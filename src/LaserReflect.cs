@@ -33,7 +33,7 @@ public class LaserReflect : MonoBehaviour {
         {
             // The ray is cast along the laser's local right axis, limited to the reflector layer,
             // to find where the laser meets the mirror.
-            hitBossLaser = Physics2D.Raycast(collision.bounds.center, collision.transform.worldToLocalMatrix.MultiplyVector(Vector2.right), 1000, ConstValues.LayerName.LASER_REFLECT);
+            hitBossLaser = Physics2D.Raycast(collision.bounds.center, collision.transform.localToWorldMatrix.MultiplyVector(Vector2.right), 1000, ConstValues.LayerName.LASER_REFLECT);
             hitsReflectLaser = Physics2D.RaycastAll(hitBossLaser.point, Vector2.right);
             for (int i = 0; i < hitsReflectLaser.Length; i++)
             {

@@ -211,6 +211,16 @@ public class ItemBoxTests
 		Assert.Equal(ItemBox.State.Idle, box.state);
 		Assert.False(box.anim.GetBool("isLinking"));
 		Assert.True(box.m_Rigidbody.isKinematic);
+
+		Mech.Hold(KeyCode.RightArrow, 40);                    // lift it again, walk off, die and relive
+		Mech.Grab();
+		Mech.Hold(KeyCode.LeftArrow, 30);
+		player.MeetEnemyDeath();
+		Assert.True(EngineStandIn.RunUntil(() => player.currentActiveState != Base.ActiveState.Death, 300));
+		EngineStandIn.RunFrames(10);
+		Assert.Equal(ItemBox.State.Idle, box.state);
+		Mech.Hold(KeyCode.RightArrow, 40);                    // the box stops the player at its edge again
+		Assert.True(player.transform.position.x < box.transform.position.x - 0.8f);
 		Host.NoExceptions();
 	}
 

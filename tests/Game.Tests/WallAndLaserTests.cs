@@ -320,6 +320,10 @@ public class WallAndLaserTests
 		EngineStandIn.RunFrames(1);
 		Assert.False(line.enabled);
 		Assert.Equal(ConstValues.ConstVectorValue.ConstVectorValue_Vector2, (Vector2)line.GetPosition(1));
+		laser.transform.position = new Vector2(0.5f, -5f);    // turned to point up, it meets the mirror from below
+		laser.transform.rotation = Quaternion.Euler(0f, 0f, 90f);
+		EngineStandIn.RunFrames(2);
+		Assert.True(line.GetPosition(0) == new Vector3(0.5f, -0.5f, -5f));
 		Host.NoExceptions();
 	}
 
