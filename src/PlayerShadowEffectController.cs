@@ -46,13 +46,15 @@ public class PlayerShadowEffectController : MonoBehaviour
                 }
                 else
                 {
-                    if (changePosition != null) { StopCoroutine(changePosition); changePosition = null; }
+                    Immersion.Components.StopNotNullCoroutine(this, changePosition);
+                    changePosition = null;
                     AnimationChange(1, "characterShadowIdle");
                 }
                 break;
 
             case Base.ActiveState.Move:
-                if (changePosition != null) { StopCoroutine(changePosition); changePosition = null; }
+                Immersion.Components.StopNotNullCoroutine(this, changePosition);
+                changePosition = null;
                 AnimationChange(3, "characterShadowMove");
                 break;
 
@@ -64,12 +66,14 @@ public class PlayerShadowEffectController : MonoBehaviour
                 }
                 else
                 {
-                    if (changePosition != null) { StopCoroutine(changePosition); changePosition = null; }
+                    Immersion.Components.StopNotNullCoroutine(this, changePosition);
+                    changePosition = null;
                     AnimationChange(1, "characterShadowIdle");
                 }
                 break;
             case Base.ActiveState.Death:
-                if (changePosition != null) { StopCoroutine(changePosition); changePosition = null; }
+                Immersion.Components.StopNotNullCoroutine(this, changePosition);
+                changePosition = null;
                 shadowAnim.Play("Empty");
                 break;
             default:

@@ -156,10 +156,7 @@ public class TriggerDurationState : FiniteState
     {
         self.inEvt -= Enter;
         self.outEvt -= Leave;
-        if (timerCor != null)
-        {
-            self.StopCoroutine(timerCor);
-        }
+        Components.StopNotNullCoroutine(self, timerCor);
     }
     private void Enter()
     {
