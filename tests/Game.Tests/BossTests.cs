@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 14, jobs 3-7: the boss's skill chooser, rush, laser and build-body skills, and the slime boss. The animator
+/// The boss's skill chooser, rush, laser and build-body skills, and the slime boss. The animator
 /// controller's part (moving the state when a clip plays, the clips' events) is played by the test as the clips would.
 /// </summary>
 public class BossTests

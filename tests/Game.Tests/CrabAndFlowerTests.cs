@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 14, jobs 8-10: the crab boss (tumbled by a thrown box, hurt only then, firing eggs), the small crab (egg, hatch,
+/// The crab boss (tumbled by a thrown box, hurt only then, firing eggs), the small crab (egg, hatch,
 /// walk, pooled bombs, stun and carry) and the flower boss (hops, volleys of arcing bullets, bomb stun, recovery, death).
 /// Animation events are the engine's part: a test calls the receiving method as the clip would.
 /// </summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 14, jobs 1-2: a monster's patrol (sequential and random over the path grid) and its vision, chase, return home
+/// A monster's patrol (sequential and random over the path grid) and its vision, chase, return home
 /// and kill on touch.
 /// </summary>
 public class MonsterTests

@@ -5,7 +5,7 @@ using UnityEngine.Events;
 using Xunit;
 
 /// <summary>
-/// Issue 12, player job 5: the hazards reach the player through IEffect.Affect — the ground areas through the player's
+/// The hazards reach the player through IEffect.Affect — the ground areas through the player's
 /// AreaDetectUnit, the saw through its trigger, the bomb through its blast — and hurt it through InjureModule.
 /// </summary>
 public class PlayerHazardTests

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 12, player jobs 1-4: moving with the keyboard, the touch joystick and a gamepad; idle and the ball pose; the
+/// Moving with the keyboard, the touch joystick and a gamepad; idle and the ball pose; the
 /// dodge. Input goes through InputUnit → Inputs → the direction mode → the player's state machine.
 /// </summary>
 public class PlayerMoveTests

@@ -5,7 +5,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Issue 14, jobs 11-13: the spike trap (its controller and toggle), minions and contact damage, the grid path follower,
+/// The spike trap (its controller and toggle), minions and contact damage, the grid path follower,
 /// the A* demo and the monster's vision sector.
 /// </summary>
 public class TrapAndMinionTests
