@@ -81,7 +81,7 @@ public class CodeMiniGame : MonoBehaviour {
     /// <summary>
     /// 已触碰的渐变图片记录列表
     /// </summary>
-    private List<GameObject> indexList = new List<GameObject>();
+    private List<GameObject> drawnPointList = new List<GameObject>();
     private AudioSource audioSrc;
     [SerializeField]
     private AudioClip soundSuccess;
@@ -197,7 +197,7 @@ public class CodeMiniGame : MonoBehaviour {
             {
                 // Each point can join the path only once, so crossing an already linked point adds
                 // nothing.
-                if (!indexList.Contains(hit.transform.gameObject))
+                if (!drawnPointList.Contains(hit.transform.gameObject))
                 {//检测到目标线，且是没有划到的新点位
                     curLineStartPos = new Vector3(hit.transform.position.x, hit.transform.position.y, hit.transform.position.z + 0.1f);
                     if (curLine != null)
@@ -210,7 +210,7 @@ public class CodeMiniGame : MonoBehaviour {
                             curLine.SetPosition(1, curLineStartPos);
                     }
                     //保存当前图片及线
-                    indexList.Add(hit.transform.gameObject);
+                    drawnPointList.Add(hit.transform.gameObject);
                     // Each linked point owns the line that starts from it, so clearing the lines
                     // means removing a LineRenderer from each point.
                     curLine = hit.transform.gameObject.AddComponent<LineRenderer>();
@@ -258,15 +258,15 @@ public class CodeMiniGame : MonoBehaviour {
         bool result = true;
         // Success needs an exact match: the same count and the same order as pointList. Drawing a
         // prefix, extra points, or a wrong order all fail.
-        if (pointList.Count != indexList.Count)
+        if (pointList.Count != drawnPointList.Count)
         {
             result = false;
         }
         for (int i = 0; i < pointList.Count; i++)
         {
-            // Checking i against indexList.Count stops the index from running past a shorter drawn
+            // Checking i against drawnPointList.Count stops the index from running past a shorter drawn
             // list.
-            if (i == indexList.Count || pointList[i] != indexList[i])
+            if (i == drawnPointList.Count || pointList[i] != drawnPointList[i])
             {
                 result = false;
                 break;
@@ -274,14 +274,14 @@ public class CodeMiniGame : MonoBehaviour {
         }
 
         //结果表现
-        if (indexList.Count > 0)
-            Destroy(indexList[indexList.Count - 1].GetComponent<LineRenderer>());
+        if (drawnPointList.Count > 0)
+            Destroy(drawnPointList[drawnPointList.Count - 1].GetComponent<LineRenderer>());
         if (result)
         {
-            for (int i = 0; i < indexList.Count; i++)
+            for (int i = 0; i < drawnPointList.Count; i++)
             {
-                indexList[i].GetComponent<LineRenderer>().material = goalMaterial;
-                indexList[i].GetComponent<Image>().sprite = goalPointSprite;
+                drawnPointList[i].GetComponent<LineRenderer>().material = goalMaterial;
+                drawnPointList[i].GetComponent<Image>().sprite = goalPointSprite;
             }
             if(successEvt != null)
             {
@@ -291,10 +291,10 @@ public class CodeMiniGame : MonoBehaviour {
         }
         else
         {
-            for (int i = 0; i < indexList.Count; i++)
+            for (int i = 0; i < drawnPointList.Count; i++)
             {
-                indexList[i].GetComponent<LineRenderer>().material = failMaterial;
-                indexList[i].GetComponent<Image>().sprite = failPointSprite;
+                drawnPointList[i].GetComponent<LineRenderer>().material = failMaterial;
+                drawnPointList[i].GetComponent<Image>().sprite = failPointSprite;
             }
             if (failEvt != null)
             {
@@ -317,12 +317,12 @@ public class CodeMiniGame : MonoBehaviour {
         isDrawable = true;
 
         //重置状态
-        for (int i = 0; i < indexList.Count; i++)
+        for (int i = 0; i < drawnPointList.Count; i++)
         {
-            Destroy(indexList[i].GetComponent<LineRenderer>());
-            indexList[i].GetComponent<Image>().sprite = normalPointSprite;
+            Destroy(drawnPointList[i].GetComponent<LineRenderer>());
+            drawnPointList[i].GetComponent<Image>().sprite = normalPointSprite;
         }
-        indexList.Clear();
+        drawnPointList.Clear();
     }
 
     /// <summary>
@@ -351,16 +351,16 @@ public class CodeMiniGame : MonoBehaviour {
         }
         isDrawable = true;
         //重置状态
-        for (int i = 0; i < indexList.Count; i++)
+        for (int i = 0; i < drawnPointList.Count; i++)
         {
-            Destroy(indexList[i].GetComponent<LineRenderer>());
-            var img = indexList[i].GetComponent<Image>();
+            Destroy(drawnPointList[i].GetComponent<LineRenderer>());
+            var img = drawnPointList[i].GetComponent<Image>();
             if (img != null)
             {
                 img.sprite = normalPointSprite;
             }
         }
-        indexList.Clear();
+        drawnPointList.Clear();
     }
     private void SoundSuccess()
     {
