@@ -178,7 +178,7 @@ public class CameraControl : MonoBehaviour, IRelive
     public void FocusMove(Transform path)
     {
         currentMode = CameraMoveMode.Freeze;
-        Vector3 tempOrt = transform.position;
+        Vector3 returnPos = transform.position;
 
         for (int i = 0; i < path.childCount; i++)
         {
@@ -192,7 +192,7 @@ public class CameraControl : MonoBehaviour, IRelive
             transform.DOMove(focusPathList[i], focusMoveDuration).SetDelay(totalTime);
             totalTime += focusMoveDuration + focusTime;
         }
-        transform.DOMove(tempOrt, focusMoveDuration).SetDelay(totalTime);
+        transform.DOMove(returnPos, focusMoveDuration).SetDelay(totalTime);
         StartCoroutine(ChangeModeAfterTime(CameraMoveMode.只有缓动, totalTime + focusMoveDuration));
 
         // The tweens already hold their target positions, so the list can be cleared for the next
@@ -212,10 +212,10 @@ public class CameraControl : MonoBehaviour, IRelive
     /// <summary>
     /// 更改节点间移动速度
     /// </summary>
-    /// <param name="speed">时间</param>
-    public void SetFocusMoveDuration(float speed)
+    /// <param name="duration">时间</param>
+    public void SetFocusMoveDuration(float duration)
     {
-        focusMoveDuration = speed;
+        focusMoveDuration = duration;
     }
     /// <summary>
     /// 延时启用模式
