@@ -24,10 +24,10 @@ public class RotationItem : MonoBehaviour
 	{
 		if (Input.touchCount==1&&Input.GetTouch(0).phase==TouchPhase.Began)
 		{
-			Touch fingerMove=Input.GetTouch(0);
+			Touch touch=Input.GetTouch(0);
 			// As in the mouse path, only a hit on this object, active and tagged, rotates it.
-			RaycastHit2D [] isPuzzle= Physics2D.RaycastAll(Camera.main.ScreenPointToRay(fingerMove.position).origin,Camera.main.ScreenPointToRay(fingerMove.position).direction);
-			foreach(RaycastHit2D hit2d in isPuzzle)
+			RaycastHit2D [] hits= Physics2D.RaycastAll(Camera.main.ScreenPointToRay(touch.position).origin,Camera.main.ScreenPointToRay(touch.position).direction);
+			foreach(RaycastHit2D hit2d in hits)
 			{
 				if(hit2d.transform.gameObject.activeSelf==true&&hit2d.transform.tag=="RotationPuzzleItem"&&transform==hit2d.transform)
 				{				
@@ -44,11 +44,11 @@ public class RotationItem : MonoBehaviour
 	{
 		if(Input.GetMouseButtonDown(1))
 		{
-			RaycastHit2D [] isPuzzle = Physics2D.RaycastAll(Camera.main.ScreenPointToRay(Input.mousePosition).origin,Camera.main.ScreenPointToRay(Input.mousePosition).direction);
-			for(int count=0;count<isPuzzle.Length;count++)
+			RaycastHit2D [] hits = Physics2D.RaycastAll(Camera.main.ScreenPointToRay(Input.mousePosition).origin,Camera.main.ScreenPointToRay(Input.mousePosition).direction);
+			for(int count=0;count<hits.Length;count++)
 			{
 				// Right-click only rotates when the hit object is this one, active and tagged.
-				if(isPuzzle[count].transform.gameObject.activeSelf==true&&isPuzzle[count].transform.tag=="RotationPuzzleItem"&&transform==isPuzzle[count].transform)
+				if(hits[count].transform.gameObject.activeSelf==true&&hits[count].transform.tag=="RotationPuzzleItem"&&transform==hits[count].transform)
 				{
 					transform.Rotate(0,0,90);
 					return;
