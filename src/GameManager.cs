@@ -101,7 +101,7 @@ public class GameManager : MonoBehaviour
 				var allRelives = GameObject.FindGameObjectsWithTag("Relive");
 				if(allRelives.Length>0)
 				{
-					allRelives = allRelives.OrderBy(index => index.GetComponent<ReliveSite>().order).ToArray();
+					allRelives = allRelives.OrderBy(relive => relive.GetComponent<ReliveSite>().order).ToArray();
 				    player.transform.position = allRelives[0].transform.position;
 				}
 			}
@@ -189,8 +189,8 @@ public class GameManager : MonoBehaviour
 			// Takes three characters starting at index 11 of the part before the first slash and
 			// parses them as a float; a shorter string throws.
 			string oSVersionNum = splitArray[0].Substring(11,3);
-			float  tempFloat = float.Parse(oSVersionNum);
-			if(tempFloat>androidOsNum)
+			float  osVersion = float.Parse(oSVersionNum);
+			if(osVersion>androidOsNum)
 			{
 				isHighQuality = true;
 			}else
@@ -274,8 +274,7 @@ public class GameManager : MonoBehaviour
 		Immersion.Inputs.DisableInput ();
 
 		if (!loadingPanel) {
-			var tempRes = ResLoad.Load ("Canvas_Loading");
-			loadingPanel = tempRes.GetComponent<CanvasLoading> ();
+			loadingPanel = ResLoad.Load ("Canvas_Loading").GetComponent<CanvasLoading> ();
 		}
 
 		while (!loadingPanel) {
