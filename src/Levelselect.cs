@@ -129,8 +129,7 @@ public class Levelselect : MonoBehaviour
             sceneNames.Add(paths[i].Substring(paths[i].LastIndexOf(separatorChar) + 1, paths[i].LastIndexOf('.') - paths[i].LastIndexOf(separatorChar) - 1));
         }
 
-        var file = new KeyValuePair<string, List<string>>(folderName, sceneNames);
-        sceneList.Add(file);
+        sceneList.Add(new KeyValuePair<string, List<string>>(folderName, sceneNames));
 
         var folders = Directory.GetDirectories(path);
         if (folders.Length > 0)

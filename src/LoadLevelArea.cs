@@ -25,8 +25,7 @@ public class LoadLevelArea : MonoBehaviour
     {
         if (other.CompareTag("Player"))
         {
-            var all = other.GetComponents<Immersion.IEffect>();
-            foreach (var item in all)
+            foreach (var item in other.GetComponents<Immersion.IEffect>())
             {
                 if (item == null)
                 {

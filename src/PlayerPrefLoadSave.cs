@@ -34,8 +34,7 @@ public class PlayerPrefLoadSave : GameLoadSave {
 
         // This searches every active Transform, so each call is linear in the scene size. If no
         // match is found, value stays unchanged.
-        Transform[] ts = GameObject.FindObjectsOfType<Transform>();
-        foreach (var t in ts)
+        foreach (var t in GameObject.FindObjectsOfType<Transform>())
         {
             if (t.GetInstanceID().Equals(instanceId))
             {

@@ -120,8 +120,7 @@ public class ReliveSite : MonoBehaviour
     {
         // Walks the whole subtree depth-first. An object that is both IRelive and TriggerToggle,
         // or NeedleLurkerController, will be revived twice.
-        IRelive[] i = thing.GetComponents<IRelive>();
-        foreach(var item in i)
+        foreach(var item in thing.GetComponents<IRelive>())
         {
             relives.Add(item);
         }
