@@ -81,7 +81,7 @@ public class Canvas_Editor : MonoBehaviour
 
     void ChangeCameraSize(float value)
     {
-        // Slider 0..1 maps to size -10..20. For example, 0.5 gives 5. Line 1237 is the inverse.
+        // Slider 0..1 maps to size -10..20. For example, 0.5 gives 5. InitialComponent holds the inverse.
         Camera.main.orthographicSize = value * 30 - 10;
         textCameraSize.text = string.Format("{0:N2}", Camera.main.orthographicSize);
     }
