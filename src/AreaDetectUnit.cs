@@ -260,8 +260,7 @@ public class AreaDetectUnit : MonoBehaviour
             return;
         }
         Gizmos.color = Color.magenta;
-        Collider2D coll = collider;
-        Vector2 center = coll.bounds.center;
+        Vector2 center = collider.bounds.center;
         Gizmos.DrawWireSphere(center, 0.1f);
     }
 }

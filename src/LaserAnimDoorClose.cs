@@ -5,7 +5,7 @@ public class LaserAnimDoorClose : StateMachineBehaviour
     //override methods
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        Gate gate = animator.GetComponentInParent<Gate>(); ;
+        Gate gate = animator.GetComponentInParent<Gate>();
         // Audio is optional; without it the door closes silently.
         if (gate.audio)
         {

@@ -129,7 +129,7 @@ public class LaserTrace : MonoBehaviour
         {
             trace_00 = Vector2.zero;
             trace_01 = Vector2.zero;
-            GameObject tempLaser=GameObject.Instantiate(laserLineRender.gameObject) as GameObject;
+            GameObject tempLaser=GameObject.Instantiate(laserLineRender.gameObject);
             laserLineRender.SetPosition(0, trace_00);
             laserLineRender.SetPosition(1, trace_01);
 
