@@ -148,8 +148,8 @@ public class NeedleLurker : Mechanism, IEffect ,IRelive
         // skipped after RemoveAt.
         for (int i = 0; i < aboveObjects.Count; i++)
         {
-            Transform rigi = aboveObjects[i];
-            if (!rigi)
+            Transform aboveObject = aboveObjects[i];
+            if (!aboveObject)
             {
                 aboveObjects.RemoveAt(i);
                 i--;
@@ -157,7 +157,7 @@ public class NeedleLurker : Mechanism, IEffect ,IRelive
             }
             // Every object over the trap is hit each time the spikes come out. Objects without
             // IEffect are tracked but take no damage.
-            IEffect effect = rigi.GetComponent<IEffect>();
+            IEffect effect = aboveObject.GetComponent<IEffect>();
             if (effect!=null)
             {
                 //伤害参数
@@ -241,7 +241,7 @@ public class NeedleLurker : Mechanism, IEffect ,IRelive
             closeEvt();
         if (audio)
         {
-            audio.Retract();
+            audio.PlayRetract();
         }
     }
     /// <summary>

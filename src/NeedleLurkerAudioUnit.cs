@@ -16,7 +16,7 @@ public class NeedleLurkerAudioUnit : AudioUnit
     {
         Play(clipStickOut, false);
     }
-    public void Retract()
+    public void PlayRetract()
     {
         Play(clipRetract, false);
     }

@@ -214,16 +214,16 @@ public class Redirector : Mechanism, IRelive
         bulletContainer.Clear();
         int count = 0;
         GameManager.Instance.archive.Load(id + "_bulletCount", ref count);
-        string name1 = string.Empty;
+        string bulletName = string.Empty;
         for (int i = 0; i < count; i++)
         {
-            GameManager.Instance.archive.Load(id + "_bullet_" + i, ref name1);
-            bulletContainer.Enqueue(name1);
+            GameManager.Instance.archive.Load(id + "_bullet_" + i, ref bulletName);
+            bulletContainer.Enqueue(bulletName);
         }
-        int num = 0;
-        GameManager.Instance.archive.Load(id + "_shootDir", ref num);
+        int shootDirValue = 0;
+        GameManager.Instance.archive.Load(id + "_shootDir", ref shootDirValue);
         // Stored as int; reordering the enum would change what saved values mean.
-        shootDir = (direction)num;
+        shootDir = (direction)shootDirValue;
         GameManager.Instance.archive.Load(id + "_isRolling", ref isRolling);
         SetShootPos();
     }
