@@ -78,8 +78,8 @@ public class Base : MonoBehaviour
     {
         currentActiveState = ActiveState.Idle;
         m_StateEffect = new StateEffect(this);
-        m_Collider = GetComponent<Collider2D>(); ;
-        m_Rigidbody = GetComponent<Rigidbody2D>(); ;
+        m_Collider = GetComponent<Collider2D>();
+        m_Rigidbody = GetComponent<Rigidbody2D>();
 
 
     }
