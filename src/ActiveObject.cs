@@ -37,7 +37,7 @@ public class ActiveObject : Base
     /// <summary>
     /// Starts at a far-off placeholder so the first Update can replace it with the real position.
     /// </summary>
-    private Vector3 LastMovePosition = Vector3.one*10086;//上一次的位置
+    private Vector3 LastMovePosition = ConstValues.ConstVectorValue.ConstVectorValue_Vector3;//上一次的位置
 
     protected Dictionary<string, Transform> m_DirectionSeq=new Dictionary<string,Transform>();//方向的动画
     //Awake()
