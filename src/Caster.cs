@@ -25,7 +25,7 @@ public class Caster : MonoBehaviour
             skillCaster.Cast(SkillD, 1, true);
         }
     }
-    bool BFGf()
+    bool AlwaysTrue()
     {
         return true;
     }

@@ -164,16 +164,16 @@ public class SkillCaster
     {
         for (int i = 0; i < skillList.Count; i++)
         {
-            int countByOne = skillConditionDict[skillList[i]].Count;
+            int unmetCount = skillConditionDict[skillList[i]].Count;
             for (int j = 0; j < skillConditionDict[skillList[i]].Count; j++)
             {
                 if (conditionBoolDict[skillConditionDict[skillList[i]][j]])
                 {
-                    countByOne--;
+                    unmetCount--;
                 }
             }
             // A skill with zero conditions also reaches zero and would be queued again after each cast.
-            if (countByOne == 0 && !skillCastList.Contains(skillList[i]))
+            if (unmetCount == 0 && !skillCastList.Contains(skillList[i]))
             {
                 skillCastList.Add(skillList[i]);
                 for (int j = 0; j < skillConditionDict[skillList[i]].Count; j++)

@@ -12,7 +12,7 @@ public class SkillController : MonoBehaviour
 
     public GameObject bullet;
     private Dictionary<int, Queue<SkillName>> skillLists=new Dictionary<int, Queue<SkillName>>();
-    private Dictionary<int, Queue<SkillMessage>> skillListss=new Dictionary<int, Queue<SkillMessage>>();
+    private Dictionary<int, Queue<SkillMessage>> skillMessageLists=new Dictionary<int, Queue<SkillMessage>>();
 
     public enum SkillName
     {
@@ -69,8 +69,7 @@ public class SkillController : MonoBehaviour
     public GameObject ShootBullet(GameManager send,GameObject receiver)
     {
         // Spawned at the sender's position with no rotation. The caller owns the returned object.
-        GameObject bulletObj = Instantiate(bullet, send.transform.position, Quaternion.identity);
-        return bulletObj;
+        return Instantiate(bullet, send.transform.position, Quaternion.identity);
         
     }
 
