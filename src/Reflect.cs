@@ -37,15 +37,15 @@ public class Reflect : Skill
     {
         base.Start();
 
-        AnimBanding(shieldUp, shieldUp.GetComponentsInChildren<AntiBullet>());
+        AnimBinding(shieldUp, shieldUp.GetComponentsInChildren<AntiBullet>());
 
         shieldUp.gameObject.SetActive(false);
 
-        AnimBanding(shieldRight, shieldRight.GetComponentsInChildren<AntiBullet>());
-        AnimBanding(shieldDown, shieldDown.GetComponentsInChildren<AntiBullet>());
+        AnimBinding(shieldRight, shieldRight.GetComponentsInChildren<AntiBullet>());
+        AnimBinding(shieldDown, shieldDown.GetComponentsInChildren<AntiBullet>());
         shieldRight.gameObject.SetActive(false);
 
-        AnimBanding(shieldLeft, shieldLeft.GetComponentsInChildren<AntiBullet>());
+        AnimBinding(shieldLeft, shieldLeft.GetComponentsInChildren<AntiBullet>());
         shieldDown.gameObject.SetActive(false);
 
         shieldLeft.gameObject.SetActive(false);
@@ -58,7 +58,7 @@ public class Reflect : Skill
         }
     }
 
-    void AnimBanding(Animator shieldAnim, AntiBullet[] antiBullets)
+    void AnimBinding(Animator shieldAnim, AntiBullet[] antiBullets)
     {
         for (int i = 0; i < antiBullets.Length; i++)
         {
