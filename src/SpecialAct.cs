@@ -239,13 +239,13 @@ public class SpecialAct : MonoBehaviour
         SpecialAction action = collision.GetComponent<SpecialAction>();
         if (action)
         {
-            IEffect moribund = collision.GetComponent<IEffect>();
-            if (moribund == null)
+            IEffect effect = collision.GetComponent<IEffect>();
+            if (effect == null)
                 return;
 
             SpecialActEffectData data = new SpecialActEffectData();
             data.isEnter = true;
-            moribund.Affect(EffectType.SpecialActPerceive, data);
+            effect.Affect(EffectType.SpecialActPerceive, data);
             actionCount++;
         }
     }
@@ -255,13 +255,13 @@ public class SpecialAct : MonoBehaviour
         SpecialAction action = collision.GetComponent<SpecialAction>();
         if (action)
         {
-            IEffect moribund = collision.GetComponent<IEffect>();
-            if (moribund == null)
+            IEffect effect = collision.GetComponent<IEffect>();
+            if (effect == null)
                 return;
 
             SpecialActEffectData data = new SpecialActEffectData();
             data.isEnter = false;
-            moribund.Affect(EffectType.SpecialActPerceive, data);
+            effect.Affect(EffectType.SpecialActPerceive, data);
             actionCount--;
         }
     }
