@@ -24,7 +24,7 @@ public class PlayerSlipMoveEightDirState : FiniteState
     /// True only for the first FixedUpdate of this instance, when velocity jumps straight to
     /// minSpeed. On ice (Ice &gt; 0) the jump is skipped and the carried velocity is kept.
     /// </summary>
-    private bool isFromStaicToDynamic = true;
+    private bool isFromStaticToDynamic = true;
 
     public PlayerSlipMoveEightDirState()
     {
@@ -124,11 +124,11 @@ public class PlayerSlipMoveEightDirState : FiniteState
 
     private void MovePlayer(float deltaTime)
     {
-        if (isFromStaicToDynamic && self.m_StateEffect.Ice <= 0)
+        if (isFromStaticToDynamic && self.m_StateEffect.Ice <= 0)
         {
             self.velocity = inputDir * self.minSpeed;
         }
-        isFromStaicToDynamic = false;
+        isFromStaticToDynamic = false;
 
         // Example: velocity 0, target 10, friction 50 and fixed step 0.02 give at most 1 unit/s of
         // change per step, reaching full speed in 10 steps.
