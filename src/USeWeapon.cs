@@ -168,14 +168,14 @@ public class UseWeapon : MonoBehaviour
     public void AnimationAttackEvent()
     {
         // Only colliders tagged Boss take damage; other monsters in the radius are ignored.
-        Collider2D[] temp = Physics2D.OverlapCircleAll(anim.transform.position, AttackRadious);
-        for (int i = 0 ; i < temp.Length ; i++)
+        Collider2D[] colliders = Physics2D.OverlapCircleAll(anim.transform.position, AttackRadious);
+        for (int i = 0 ; i < colliders.Length ; i++)
         {
-            if (temp[i].transform.tag == "Boss")
+            if (colliders[i].transform.tag == "Boss")
             {
                 // Assumes every Boss collider has a Base component and that the weapon's parent
                 // carries the attacker's Base.
-                temp[i].GetComponent<Base>().TakeDamage(transform.parent.GetComponent<Base>(), AttackPoint);
+                colliders[i].GetComponent<Base>().TakeDamage(transform.parent.GetComponent<Base>(), AttackPoint);
             }
         }
     }
