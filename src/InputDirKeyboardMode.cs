@@ -89,9 +89,8 @@ public class InputDirKeyboardMode : InputDirMode
             keyList.Clear();
         }
 
-        int keyCount = keyList.Count;
         // No keys gives zero, one key a cardinal, two or more use only the last two pressed.
-        switch (keyCount)
+        switch (keyList.Count)
         {
             case 0:
                 break;
