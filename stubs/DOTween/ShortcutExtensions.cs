@@ -8,16 +8,16 @@ namespace DG.Tweening
 {
     public static class ShortcutExtensions
     {
-        static float L(float a, float b, float e) => e == 1f ? b : a + (b - a) * e;
-        static Vector3 L(Vector3 a, Vector3 b, float e) => e == 1f ? b : Vector3.LerpUnclamped(a, b, e);
-        static Color L(Color a, Color b, float e) => e == 1f ? b : Color.LerpUnclamped(a, b, e);
+        static float Lerp(float a, float b, float e) => e == 1f ? b : a + (b - a) * e;
+        static Vector3 Lerp(Vector3 a, Vector3 b, float e) => e == 1f ? b : Vector3.LerpUnclamped(a, b, e);
+        static Color Lerp(Color a, Color b, float e) => e == 1f ? b : Color.LerpUnclamped(a, b, e);
 
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
             return Tweener.Create(target, duration, () =>
             {
                 Vector3 a = target.position;
-                return e => target.position = L(a, endValue, e);
+                return e => target.position = Lerp(a, endValue, e);
             });
         }
 
@@ -27,7 +27,7 @@ namespace DG.Tweening
             return Tweener.Create(target, duration, () =>
             {
                 Vector2 a = target.position;
-                return e => target.MovePosition(new Vector2(L(a.x, endValue.x, e), L(a.y, endValue.y, e)));
+                return e => target.MovePosition(new Vector2(Lerp(a.x, endValue.x, e), Lerp(a.y, endValue.y, e)));
             });
         }
 
@@ -123,7 +123,7 @@ namespace DG.Tweening
             return Tweener.Create(target, duration, () =>
             {
                 float a = target.orthographicSize;
-                return e => target.orthographicSize = L(a, endValue, e);
+                return e => target.orthographicSize = Lerp(a, endValue, e);
             });
         }
 
@@ -148,7 +148,7 @@ namespace DG.Tweening
                 {
                     float f = e * n;
                     int i = Math.Min((int)f, n - 1);
-                    tr.localPosition = L(pts[i], pts[i + 1], e == 1f ? 1f : f - i);
+                    tr.localPosition = Lerp(pts[i], pts[i + 1], e == 1f ? 1f : f - i);
                 };
             });
             t.ease = Ease.Linear;
@@ -160,7 +160,7 @@ namespace DG.Tweening
             return Tweener.Create(target, duration, () =>
             {
                 Color a = target.color;
-                return e => target.color = L(a, endValue, e);
+                return e => target.color = Lerp(a, endValue, e);
             });
         }
 
@@ -183,7 +183,7 @@ namespace DG.Tweening
                 return e =>
                 {
                     Color c = get();
-                    c.a = L(a, endValue, e);
+                    c.a = Lerp(a, endValue, e);
                     set(c);
                 };
             });
