@@ -70,8 +70,7 @@ namespace UnityEngine
 			}
 			foreach (var child in original.transform.children)
 			{
-				var cc = CloneObjects(child.gameObject, map);
-				var t = cc.transform;
+				var t = CloneObjects(child.gameObject, map).transform;
 				t.SetParent(clone.transform, false);
 				t.localPosition = child.localPosition; t.localRotation = child.localRotation; t.localScale = child.localScale;
 			}

@@ -59,8 +59,7 @@ namespace UnityEngine
 			if (m == null) return false;
 			try
 			{
-				var ps = m.GetParameters();
-				var result = m.Invoke(c, ps.Length == 0 ? null : new[] { arg });
+				var result = m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { arg });
 				if (result is IEnumerator routine && c is MonoBehaviour mb && mb.gameObject.activeInHierarchy)
 				{
 					Coroutines.Start(mb, routine);
