@@ -99,8 +99,7 @@ namespace Immersion
 
         private Vector3 UIToWorldPosition(Vector3 UIPos)
         {
-            Vector3 pos = Camera.main.ScreenToWorldPoint(UIPos);
-            return pos;
+            return Camera.main.ScreenToWorldPoint(UIPos);
         }
 
         /// <summary>
