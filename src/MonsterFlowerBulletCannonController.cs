@@ -25,7 +25,7 @@ public class MonsterFlowerBulletCannonController : MonoBehaviour
         {
             for (int i = 0; i <ShootSetting.Length; i++)
             {
-                GameObject go = Instantiate(ShootSetting[i].ShootInstance, ShootSetting[i].ShootPosition.position, Quaternion.identity) as GameObject;
+                GameObject go = Instantiate(ShootSetting[i].ShootInstance, ShootSetting[i].ShootPosition.position, Quaternion.identity);
 
                 //计算shooter子弹方向
                 go.GetComponent<MonsterFlowerInterface.Init>().InitBullet(ShootSetting[i].MoveCurve, ShootSetting[i].ShootPosition.position - transform.position);

@@ -62,7 +62,7 @@ public class MonsterFlowerCannonContorller : MonoBehaviour
 
         if (m_MonsterFlower.hasShootSpecialBullet == -1)
         {
-            go = Instantiate(m_MonsterFlower.currentFlowerShootSkillSetting.BulletKinds[bulletKindsRandom], ShootSetting[ShootPositionRandom].ShootPosition.position, Quaternion.identity) as GameObject;
+            go = Instantiate(m_MonsterFlower.currentFlowerShootSkillSetting.BulletKinds[bulletKindsRandom], ShootSetting[ShootPositionRandom].ShootPosition.position, Quaternion.identity);
 
             if (go.GetComponent<MonsterFlowerBulletModel_01>()!= null)
             {
@@ -78,7 +78,7 @@ public class MonsterFlowerCannonContorller : MonoBehaviour
             {
                 bulletKindsRandom = UnityEngine.Random.Range(0, m_MonsterFlower.currentFlowerShootSkillSetting.BulletKinds.Length);
             }
-            go = Instantiate(m_MonsterFlower.currentFlowerShootSkillSetting.BulletKinds[bulletKindsRandom], ShootSetting[ShootPositionRandom].ShootPosition.position, Quaternion.identity) as GameObject;
+            go = Instantiate(m_MonsterFlower.currentFlowerShootSkillSetting.BulletKinds[bulletKindsRandom], ShootSetting[ShootPositionRandom].ShootPosition.position, Quaternion.identity);
         }
 
         //计算shooter子弹方向
@@ -94,7 +94,7 @@ public class MonsterFlowerCannonContorller : MonoBehaviour
     {
         int ShootPositionRandom = UnityEngine.Random.Range(0, ShootSetting.Length);
 
-        GameObject go = Instantiate(bulletKind, ShootSetting[ShootPositionRandom].ShootPosition.position, Quaternion.identity) as GameObject;
+        GameObject go = Instantiate(bulletKind, ShootSetting[ShootPositionRandom].ShootPosition.position, Quaternion.identity);
 
         //计算shooter子弹方向
         go.GetComponent<MonsterFlowerInterface.Init>().InitBullet(ShootSetting[ShootPositionRandom].MoveCurve, ShootSetting[ShootPositionRandom].ShootPosition.position - m_MonsterFlower.transform.position);

@@ -16,7 +16,7 @@ public class MonsterSkillAttackState : MonsterState
 		// 30 bullets at 12 degrees apart cover a full 360-degree ring.
 		for (int i = 0; i < 30; i++)
 		{
-			GameObject bullet = this.m_Target.ShootBullet(Quaternion.Euler(0f, 0f, (float)(i * 12)));
+			GameObject bullet = this.m_Target.ShootBullet(Quaternion.Euler(0f, 0f, i * 12));
 			bullet.GetComponent<SpriteRenderer>().color = Color.yellow;
 			UnityEngine.Object.Destroy(bullet, 1.7f);
 		}

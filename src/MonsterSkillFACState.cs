@@ -85,7 +85,7 @@ public class MonsterSkillFACState : MonsterState
 		}
 		// SecondStage is a percentage, e.g. 30 means switch to the laser once Hp falls below 30%
 		// of FullHp.
-		if (this.m_Target.Hp < this.m_Target.FullHp * ((float)this.m_Target.SecondStage * 0.01f))
+		if (this.m_Target.Hp < this.m_Target.FullHp * (this.m_Target.SecondStage * 0.01f))
 		{
 			this.m_Target.m_FightState.m_MonsterFightStateMachine.ChangeState(this.m_Target.m_FightState.m_MonsterSkillLaserAttackState);
 		}

@@ -108,7 +108,7 @@ public class TestFight : MonoBehaviour
     
     GameObject GenerateBullet(Quaternion originAngle)
     {
-        GameObject go = Instantiate(bullet_01,this.transform.position, originAngle) as GameObject;
+        GameObject go = Instantiate(bullet_01,this.transform.position, originAngle);
         go.GetComponent<SpriteRenderer>().color = Color.black;
         go.GetComponent<GunBullet>().isFollow = true;
         // Each bullet homes on a random boss, so boss must not be empty.

@@ -81,7 +81,7 @@ public class TestFight_03 : MonoBehaviour {
                                 newy += Random.Range(-5, 5);
                                 this.m_CF2D[k].force = new Vector2(this.m_CF2D[k].force.x, newy);
                             }
-                            GameObject effect = Instantiate(this.boomEffect, hit2D[j].transform.position, this.boomEffect.transform.rotation) as GameObject;
+                            GameObject effect = Instantiate(this.boomEffect, hit2D[j].transform.position, this.boomEffect.transform.rotation);
 
                             SpriteRenderer sr = hit2D[j].transform.GetComponent<SpriteRenderer>();
                             Color col = sr.color;
@@ -127,7 +127,7 @@ public class TestFight_03 : MonoBehaviour {
                                 newy += Random.Range(-5, 5);
                                 this.m_CF2D[j].force = new Vector2(this.m_CF2D[j].force.x, newy);
                             }
-                            GameObject effect = Instantiate(this.boomEffect, hit2D[i].transform.position, this.boomEffect.transform.rotation) as GameObject;
+                            GameObject effect = Instantiate(this.boomEffect, hit2D[i].transform.position, this.boomEffect.transform.rotation);
 
                             SpriteRenderer sr = hit2D[i].transform.GetComponent<SpriteRenderer>();
                             Color col = sr.color;

@@ -76,7 +76,7 @@ public class TestShootBullet : MonoBehaviour {
 
     GameObject GenerateBullet(Quaternion originAngle)
     {
-        GameObject go = Instantiate(bullet_01, this.transform.position, originAngle) as GameObject;
+        GameObject go = Instantiate(bullet_01, this.transform.position, originAngle);
         return go;
     }
    
