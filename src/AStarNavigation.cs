@@ -169,18 +169,18 @@ public class AStarNavigation : MonoBehaviour
         {
             for (int y = 0; y < 6; y++)
             {
-                GameObject go_1 = GameObject.CreatePrimitive(PrimitiveType.Cube);
+                GameObject cube = GameObject.CreatePrimitive(PrimitiveType.Cube);
                 if (maps[x, y])
                 {
-                    go_1.GetComponent<Renderer>().material.color = Color.green;
+                    cube.GetComponent<Renderer>().material.color = Color.green;
                 }
                 else
                 {
-                    go_1.GetComponent<Renderer>().material.color = Color.red;
+                    cube.GetComponent<Renderer>().material.color = Color.red;
                 }
-                go_1.transform.localScale = Vector3.one * 0.8f;
-                go_1.transform.position = new Vector3(x, 0, y);
-                go_1.transform.SetParent(Maps.transform);
+                cube.transform.localScale = Vector3.one * 0.8f;
+                cube.transform.position = new Vector3(x, 0, y);
+                cube.transform.SetParent(Maps.transform);
             }
         }
 

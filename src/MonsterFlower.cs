@@ -66,11 +66,11 @@ public class MonsterFlower : Monster , Immersion.IEffect
 
         // Path point positions are read once here as world positions, so moving the PathPoint
         // children later has no effect.
-        Transform BulletModel = transform.FindChild("PathPoint");
+        Transform pathPointRoot = transform.FindChild("PathPoint");
 
-        for (int i = 0; i < BulletModel.childCount; i++)
+        for (int i = 0; i < pathPointRoot.childCount; i++)
         {
-            pathPoint.Add(BulletModel.GetChild(i).position);
+            pathPoint.Add(pathPointRoot.GetChild(i).position);
         }
 
         m_MonsterFlowerMoveState = new MonsterFlowerMoveState();
@@ -246,17 +246,15 @@ public class MonsterFlower : Monster , Immersion.IEffect
         {
             for (int i = 0; i < m_MonsterFlowerFightState.cannons.Length; i++)
             {
-                GameObject temp_Bullet = m_MonsterFlowerFightState.cannons[i].ShootBullet(i);
                 // Bullets are tracked so OnDestroy can remove any still alive.
-                bullets.Add(temp_Bullet);
+                bullets.Add(m_MonsterFlowerFightState.cannons[i].ShootBullet(i));
             }
         }
         else
         {
             for (int i = 0; i < m_MonsterFlowerFightState.cannons.Length; i++)
             {
-                GameObject temp_Bullet = m_MonsterFlowerFightState.cannons[i].ShootBullet(currentFlowerShootSkillSetting.SecondStageBullet);
-                bullets.Add(temp_Bullet);
+                bullets.Add(m_MonsterFlowerFightState.cannons[i].ShootBullet(currentFlowerShootSkillSetting.SecondStageBullet));
             }
         }
     }

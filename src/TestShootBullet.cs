@@ -37,13 +37,13 @@ public class TestShootBullet : MonoBehaviour {
         if(timeDelta==0)
         {
             Vector3 target = new Vector3(player.transform.position.x-this.transform.position.x,player.transform.position.y-this.transform.position.y,0);
-            GameObject go5 = GenerateBullet(Quaternion.identity);
+            GameObject bullet = GenerateBullet(Quaternion.identity);
             if(isOrbit)
             {
-                go5.GetComponent<SpriteRenderer>().color = Color.red;
+                bullet.GetComponent<SpriteRenderer>().color = Color.red;
             }
             // Each bullet is destroyed 5 seconds after it spawns.
-            Destroy(go5,5);
+            Destroy(bullet,5);
             hasRandomOribit = false;
             // Always leaves isOrbit false after a shot.
             isOrbit = isOrbit ? !isOrbit : isOrbit;
@@ -76,8 +76,7 @@ public class TestShootBullet : MonoBehaviour {
 
     GameObject GenerateBullet(Quaternion originAngle)
     {
-        GameObject go = Instantiate(bullet_01, this.transform.position, originAngle);
-        return go;
+        return Instantiate(bullet_01, this.transform.position, originAngle);
     }
    
 }
