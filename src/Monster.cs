@@ -23,7 +23,7 @@ public class Monster : ActiveObject
         随机巡逻
     }
 
-    private Vector3[] PatrolPathTemp;
+    private Vector3[] patrolPositions;
 
     [HideInInspector]
     public Vector3 target;
@@ -157,14 +157,14 @@ public class Monster : ActiveObject
         // Init needs a child named PatrolPoints with at least one child; otherwise the lookup or
         // the first-point read below throws before any state is set.
         Transform PatrolPoints = transform.FindChild("PatrolPoints");
-        PatrolPathTemp = new Vector3[PatrolPoints.childCount];
+        patrolPositions = new Vector3[PatrolPoints.childCount];
         for (int i = 0; i < PatrolPoints.childCount; i++)
         {
-            PatrolPathTemp[i] = PatrolPoints.GetChild(i).position;
+            patrolPositions[i] = PatrolPoints.GetChild(i).position;
         }
         // The first patrol point is the initial target, so the index used by Patrol() starts at
         // zero to match it.
-        target = PatrolPathTemp[0];
+        target = patrolPositions[0];
         m_StateMachine.ChangeState(m_PatrolState);
     }
 
@@ -183,7 +183,7 @@ public class Monster : ActiveObject
     {
         // Patrol only runs while lastPlayerPos equals this sentinel; any other value means the
         // player was seen and the sequential patrol does nothing this frame.
-        if (lastPlayerPos != Vector2.one * 10086)
+        if (lastPlayerPos != ConstVectorValue.ConstVectorValue_Vector2)
         {
             return;
         }
@@ -201,11 +201,11 @@ public class Monster : ActiveObject
                 this.transform.position = target;
             }
         }
-        else if (Vector3.Distance(selfPos, PatrolPathTemp[PathCount]) == 0)
+        else if (Vector3.Distance(selfPos, patrolPositions[PathCount]) == 0)
         {
             // Wraps the index so patrol loops: with 4 points, index 3 advances to 0.
-            PathCount = (++PathCount) % PatrolPathTemp.Length;
-            target = PatrolPathTemp[PathCount];
+            PathCount = (++PathCount) % patrolPositions.Length;
+            target = patrolPositions[PathCount];
         }
 
     }
@@ -217,7 +217,7 @@ public class Monster : ActiveObject
         // the last point has been reached.
         if (m_FindPath.startPoint.position == m_FindPath.TargetPoint)
         {
-            m_FindPath.TargetPoint = PatrolPathTemp[UnityEngine.Random.Range(0, PatrolPathTemp.Length)];
+            m_FindPath.TargetPoint = patrolPositions[UnityEngine.Random.Range(0, patrolPositions.Length)];
         }
         Move();
     }
@@ -231,10 +231,10 @@ public class Monster : ActiveObject
     /// </summary>
     public void UpdatePathMoveTargetPoint()
     {
-        Vector3 tempTarget = PatrolPathTemp[UnityEngine.Random.Range(0, PatrolPathTemp.Length)];
-        while (m_FindPath.TargetPoint == tempTarget && Array.Exists(PatrolPathTemp, p => p != m_FindPath.TargetPoint))
+        Vector3 tempTarget = patrolPositions[UnityEngine.Random.Range(0, patrolPositions.Length)];
+        while (m_FindPath.TargetPoint == tempTarget && Array.Exists(patrolPositions, p => p != m_FindPath.TargetPoint))
         {
-            tempTarget = PatrolPathTemp[UnityEngine.Random.Range(0, PatrolPathTemp.Length)];
+            tempTarget = patrolPositions[UnityEngine.Random.Range(0, patrolPositions.Length)];
         }
         m_FindPath.TargetPoint = tempTarget;
     }
