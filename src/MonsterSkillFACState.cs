@@ -11,7 +11,7 @@ public class MonsterSkillFACState : MonsterState
 {
 	private Dictionary<int, int> useSkillPool = new Dictionary<int, int>();
 
-	private int currentSkillQue;
+	private int currentSkill;
 
 	private bool isInCoolDown;
 
@@ -27,12 +27,12 @@ public class MonsterSkillFACState : MonsterState
 		{
 			this.Init();
 		}
-		if (!this.isInCoolDown && this.currentSkillQue == 0)
+		if (!this.isInCoolDown && this.currentSkill == 0)
 		{
 			// Range(1, 3) excludes the upper bound, so the opening skill is 1 or 2, never the
 			// rush.
-			this.currentSkillQue = UnityEngine.Random.Range(1, 3);
-			this.useSkillPool[this.m_Target.mac.MonsterAttackAnimation(this.currentSkillQue)] = ++this.useSkillPool[this.currentSkillQue];
+			this.currentSkill = UnityEngine.Random.Range(1, 3);
+			this.useSkillPool[this.m_Target.mac.MonsterAttackAnimation(this.currentSkill)] = ++this.useSkillPool[this.currentSkill];
 		}
 	}
 
@@ -62,7 +62,7 @@ public class MonsterSkillFACState : MonsterState
 			{
 				this.m_Target.mac.MonsterAttackAnimation(-1);
 			}
-			this.m_Target.StartCoroutine(this.Timer(this.getTime(this.currentSkillQue)));
+			this.m_Target.StartCoroutine(this.Timer(this.GetCoolDown(this.currentSkill)));
 		}
 		else if (this.m_Target.mac.anim.GetCurrentAnimatorStateInfo(0).IsName("BossIdle") && this.isInCoolDown && distance >= ((this.m_Target.currentFACSkillSetting.AttackMethod_01Radious > this.m_Target.currentFACSkillSetting.AttackMethod_02Radious) ? this.m_Target.currentFACSkillSetting.AttackMethod_02Radious : this.m_Target.currentFACSkillSetting.AttackMethod_01Radious))
 		{
@@ -95,7 +95,7 @@ public class MonsterSkillFACState : MonsterState
 		}
 		// Holds the cooldown flag for about one more cooldown period so the next choice cannot
 		// start early.
-		yield return new WaitForSeconds(this.getTime(this.currentSkillQue) - 0.1f);
+		yield return new WaitForSeconds(this.GetCoolDown(this.currentSkill) - 0.1f);
 		this.isInCoolDown = false;
 		yield break;
 	}
@@ -120,7 +120,7 @@ public class MonsterSkillFACState : MonsterState
 		}
 		// A non-repeatable skill is not picked twice in a row; before the rush unlocks it swaps
 		// between 1 and 2.
-		if (skill == this.currentSkillQue && !this.getSkillState(skill) && usedTotal <= this.m_Target.currentFACSkillSetting.DelayUseSkillNumber)
+		if (skill == this.currentSkill && !this.CanRepeatSkill(skill) && usedTotal <= this.m_Target.currentFACSkillSetting.DelayUseSkillNumber)
 		{
 			if (skill < 2)
 			{
@@ -131,7 +131,7 @@ public class MonsterSkillFACState : MonsterState
 				skill--;
 			}
 		}
-		else if (skill == this.currentSkillQue && !this.getSkillState(skill) && usedTotal > this.m_Target.currentFACSkillSetting.DelayUseSkillNumber)
+		else if (skill == this.currentSkill && !this.CanRepeatSkill(skill) && usedTotal > this.m_Target.currentFACSkillSetting.DelayUseSkillNumber)
 		{
 			int next = skill + 1;
 			skill = next;
@@ -141,7 +141,7 @@ public class MonsterSkillFACState : MonsterState
 		int tries = 0;
 		// Skips skills that have reached their use limit; after three steps all counts are reset
 		// and 1 or 2 is picked.
-		while (this.useSkillPool[skill] >= this.getSkillNumber(skill))
+		while (this.useSkillPool[skill] >= this.GetMaxUseCount(skill))
 		{
 			int next = skill + 1;
 			skill = next;
@@ -154,9 +154,9 @@ public class MonsterSkillFACState : MonsterState
 				break;
 			}
 		}
-		this.currentSkillQue = skill;
-		this.useSkillPool[this.m_Target.mac.MonsterAttackAnimation(this.currentSkillQue)] = ++this.useSkillPool[this.currentSkillQue];
-		if (this.currentSkillQue == 3)
+		this.currentSkill = skill;
+		this.useSkillPool[this.m_Target.mac.MonsterAttackAnimation(this.currentSkill)] = ++this.useSkillPool[this.currentSkill];
+		if (this.currentSkill == 3)
 		{
 			// Choosing the rush sets the animator flag and switches to the crash state.
 			this.m_Target.mac.MonsterAttackAnimation(ConstValues.MonsterAnimationName.AnimationParameterName.BoolCanUseRushSkill, true);
@@ -167,7 +167,7 @@ public class MonsterSkillFACState : MonsterState
 	/// <summary>
 	/// Unknown skill numbers give zero cooldown.
 	/// </summary>
-	public float getTime(int skill)
+	public float GetCoolDown(int skill)
 	{
 		switch (skill)
 		{
@@ -182,7 +182,7 @@ public class MonsterSkillFACState : MonsterState
 		}
 	}
 
-	public bool getSkillState(int skill)
+	public bool CanRepeatSkill(int skill)
 	{
 		switch (skill)
 		{
@@ -197,7 +197,7 @@ public class MonsterSkillFACState : MonsterState
 		}
 	}
 
-	public int getSkillNumber(int skill)
+	public int GetMaxUseCount(int skill)
 	{
 		switch (skill)
 		{

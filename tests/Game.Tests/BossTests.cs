@@ -71,7 +71,7 @@ public class BossTests
 		Assert.True(EngineStandIn.RunUntil(() => Skill(boss) != null, 10));
 		var fac = boss.m_FightState.m_MonsterSkillFACState;
 		Assert.Same(fac, Skill(boss));
-		int opening = fac.Get<int>("currentSkillQue");
+		int opening = fac.Get<int>("currentSkill");
 		Assert.InRange(opening, 1, 2);
 		Assert.Equal(opening, AttackState(boss));
 		PlayCloseAttack(boss, opening);
