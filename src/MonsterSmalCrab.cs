@@ -12,7 +12,7 @@ public class MonsterSmalCrab : MonsterFlower
     public GameObject RootBone;
     public MonsterSkillModel.Boss_SmallCrabSkillModel.SmallCrabSkillSetting currentSmallCrabSkillSetting;
 
-    private MonsterFlowerBulletModel_01 mfbm;
+    private MonsterFlowerBulletModel_01 bulletModel;
     private bool isStart = false;
     private Animator effectAnim;
 
@@ -26,7 +26,7 @@ public class MonsterSmalCrab : MonsterFlower
 
         originPathPointStayTime_01Stage = currentFlowerShootSkillSetting.PathPointStayTime_01Stage;
         originPathPointStayTime_02Stage = currentFlowerShootSkillSetting.PathPointStayTime_02Stage;
-        mfbm = GetComponentInChildren<MonsterFlowerBulletModel_01>();
+        bulletModel = GetComponentInChildren<MonsterFlowerBulletModel_01>();
 
         m_MonsterFlowerTumbleState = new MonsterSmallCrabTumbleState();
 
@@ -40,9 +40,9 @@ public class MonsterSmalCrab : MonsterFlower
         base.Update();
         // Runs once after the flight ends: reads path points from the PathPoint children and
         // schedules hatching.
-        if (mfbm.hasFinishMove && !isStart)
+        if (bulletModel.hasFinishMove && !isStart)
         {
-            effectAnim.SetBool("HasFinishFly", mfbm.hasFinishMove);
+            effectAnim.SetBool("HasFinishFly", bulletModel.hasFinishMove);
             isStart = true;
             Transform pathTransform = transform.FindChild("PathPoint");
             pathPoint.Clear();

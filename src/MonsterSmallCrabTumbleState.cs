@@ -6,7 +6,7 @@ using UnityEngine;
 public class MonsterSmallCrabTumbleState : MonsterFlowerTumbleState
 {
     private float timeDelta = 0f;
-    private MonsterSmalCrab m_MonsterFlower;
+    private MonsterSmalCrab m_MonsterSmallCrab;
     private bool isStunFinish = false;
 
     private ItemBox itembox;
@@ -15,16 +15,16 @@ public class MonsterSmallCrabTumbleState : MonsterFlowerTumbleState
     public override void Enter(Base activeObject)
     {
         base.Enter(activeObject);
-        if (m_MonsterFlower == null)
+        if (m_MonsterSmallCrab == null)
         {
-            m_MonsterFlower = m_Target.GetComponent<MonsterSmalCrab>();
+            m_MonsterSmallCrab = m_Target.GetComponent<MonsterSmalCrab>();
         }
         this.isStunFinish = false;
-        this.itembox = m_MonsterFlower.GetComponent<ItemBox>();
-        this.specialAction = m_MonsterFlower.GetComponent<SpecialAction>();
+        this.itembox = m_MonsterSmallCrab.GetComponent<ItemBox>();
+        this.specialAction = m_MonsterSmallCrab.GetComponent<SpecialAction>();
         this.specialAction.enabled = true;
         this.timeDelta = 0;
-        m_MonsterFlower.mac.MonsterAnimation("BeTumble");
+        m_MonsterSmallCrab.mac.MonsterAnimation("BeTumble");
     }
 
     //Execute() 
@@ -45,15 +45,15 @@ public class MonsterSmallCrabTumbleState : MonsterFlowerTumbleState
 
         // The stun timer pauses while the crab is carried or in flight, so throwing extends the
         // stun.
-        if (timeDelta < m_MonsterFlower.currentSmallCrabSkillSetting.StunDuration + 0.1f && !itembox.isThrown && !itembox.isLinking)
+        if (timeDelta < m_MonsterSmallCrab.currentSmallCrabSkillSetting.StunDuration + 0.1f && !itembox.isThrown && !itembox.isLinking)
         {
             timeDelta += Time.deltaTime;
         }
-        else if (!isStunFinish && timeDelta > m_MonsterFlower.currentSmallCrabSkillSetting.StunDuration + 0.1f)
+        else if (!isStunFinish && timeDelta > m_MonsterSmallCrab.currentSmallCrabSkillSetting.StunDuration + 0.1f)
         {
             isStunFinish = true;
-            m_MonsterFlower.mac.MonsterAnimation("Recover");
-            m_MonsterFlower.m_StateMachine.ChangeState(m_MonsterFlower.m_StaticState);
+            m_MonsterSmallCrab.mac.MonsterAnimation("Recover");
+            m_MonsterSmallCrab.m_StateMachine.ChangeState(m_MonsterSmallCrab.m_StaticState);
         }
     }
 

@@ -23,7 +23,7 @@ public class TestFight_02 : MonoBehaviour {
     /// Duration of each path_02 run. It drops 0.02 per run, from 0.5 on the first run to 0.36 on
     /// the eighth.
     /// </summary>
-    float _2Stage_02 = 0.5f;
+    float path02Duration = 0.5f;
     bool can2Stage = false;
     int deathCount;
     // Use this for initialization
@@ -59,8 +59,8 @@ public class TestFight_02 : MonoBehaviour {
         if(can2Stage && deathCount<8)
         {
             can2Stage = false;
-            player.transform.DOPath(getPath(path_02), _2Stage_02, PathType.Linear, PathMode.Ignore, 10).OnWaypointChange(WayPoint_02CallBack).OnComplete(_02StageComplete);
-            _2Stage_02 -= 0.02f;
+            player.transform.DOPath(getPath(path_02), path02Duration, PathType.Linear, PathMode.Ignore, 10).OnWaypointChange(WayPoint_02CallBack).OnComplete(_02StageComplete);
+            path02Duration -= 0.02f;
             // Zooms in 0.3 per run, 2.4 over eight runs. The boss death resets the size to 9.
             Camera.main.orthographicSize -= 0.3f;
             deathCount += 1;

@@ -52,8 +52,8 @@ public class TestFight_03 : MonoBehaviour {
     {
         for (int i = 0; i < Input.touchCount; i++)
         {
-            Touch touche = Input.GetTouch(i);
-            Ray ray = Camera.main.ScreenPointToRay(touche.position);
+            Touch touch = Input.GetTouch(i);
+            Ray ray = Camera.main.ScreenPointToRay(touch.position);
             RaycastHit2D[] hit2D = Physics2D.RaycastAll(ray.origin, ray.direction);
 
             for (int j = 0; j < hit2D.Length; j++)
