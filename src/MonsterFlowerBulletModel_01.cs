@@ -11,7 +11,7 @@ public class MonsterFlowerBulletModel_01 : MonoBehaviour ,MonsterFlowerInterface
 
     float angle;
 
-    float timedelta;
+    float startTime;
 
     float LastY = 0;
 
@@ -40,7 +40,7 @@ public class MonsterFlowerBulletModel_01 : MonoBehaviour ,MonsterFlowerInterface
         }
 
         // Start time; x below is elapsed seconds and doubles as the horizontal step.
-        timedelta = Time.time;
+        startTime = Time.time;
 
         hasFinishMove = false;
     }
@@ -58,7 +58,7 @@ public class MonsterFlowerBulletModel_01 : MonoBehaviour ,MonsterFlowerInterface
         //移动
         if (move != null && !hasFinishMove)
         {
-            float x = Time.time - timedelta;
+            float x = Time.time - startTime;
 
             float y = move.Evaluate(x);
 

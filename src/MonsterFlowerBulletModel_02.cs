@@ -15,7 +15,7 @@ public class MonsterFlowerBulletModel_02 : MonoBehaviour, MonsterFlowerInterface
 
     float angle;
 
-    float timedelta;
+    float startTime;
 
     float LastY = 0;
 
@@ -50,7 +50,7 @@ public class MonsterFlowerBulletModel_02 : MonoBehaviour, MonsterFlowerInterface
             angle = Vector2.Angle(Vector2.right, direction) * Mathf.Deg2Rad;
         }
 
-        timedelta = Time.time;
+        startTime = Time.time;
         // A child cannon takes priority; the Canon components are only gathered when no cannon
         // exists.
         monsterFlowerCannnon = GetComponentInChildren<MonsterFlowerBulletCannonController>();
@@ -128,7 +128,7 @@ public class MonsterFlowerBulletModel_02 : MonoBehaviour, MonsterFlowerInterface
         //移动
         if (move != null && !hasFinishMove)
         {
-            float x = Time.time - timedelta;
+            float x = Time.time - startTime;
 
             float y = move.Evaluate(x);
 
