@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class TestFight : MonoBehaviour
 {
-    SpriteRenderer crystalColor;
+    SpriteRenderer crystalRenderer;
     bool isEndGame = false;
 
     public TestGameControl tgc;
@@ -21,7 +21,7 @@ public class TestFight : MonoBehaviour
     // Use this for initialization
     void Awake()
     {
-        this.crystalColor = this.GetComponentInChildren<SpriteRenderer>();
+        this.crystalRenderer = this.GetComponentInChildren<SpriteRenderer>();
         this.joystick = GameObject.FindGameObjectWithTag("MoveJoystick");
     }
 
@@ -43,18 +43,18 @@ public class TestFight : MonoBehaviour
 
             // Color arithmetic scales alpha as well. For example, alpha 1 halves to 0.5, and two
             // red hits give 0.75 and then 1.125, which passes 0.95 and ends the game.
-            this.crystalColor.color /= 2f;
+            this.crystalRenderer.color /= 2f;
 
             tgc.PlayBoss();
         }
         else if(other.transform.name.Contains("Bullet") && !isEndGame){
             if(other.GetComponent<SpriteRenderer>().color==Color.red)
             {
-                this.crystalColor.color *= 1.5f;
+                this.crystalRenderer.color *= 1.5f;
                 Destroy(other.gameObject,0.2f);
 
-                Debug.Log(this.crystalColor.color.a);
-                if(this.crystalColor.color.a>0.95f)
+                Debug.Log(this.crystalRenderer.color.a);
+                if(this.crystalRenderer.color.a>0.95f)
                 {
                     isEndGame = true;
                     joystick.SetActive(false);
@@ -65,7 +65,7 @@ public class TestFight : MonoBehaviour
             }
             else
             {
-                this.crystalColor.color *= 0.9f;
+                this.crystalRenderer.color *= 0.9f;
                 Destroy(other.gameObject,0.2f);
             }
             
