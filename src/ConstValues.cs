@@ -34,8 +34,7 @@ namespace ConstValues
     }
 
     /// <summary>
-    /// The "nothing seen / no position yet" marker, a point far outside any level. Monster and
-    /// ActiveObject also write it as one * 10086, so the value must stay equal.
+    /// The "nothing seen / no position yet" marker, a point far outside any level.
     /// </summary>
     public static class ConstVectorValue
     {
